@@ -1,0 +1,9 @@
+/*
+ * 2D Toolkit sprite animator subclass that adds no members of its own.
+ */
+using UnityEngine;
+
+
+public class Belviria2DAnimatedSprite : tk2dSpriteAnimator {
+  
+}

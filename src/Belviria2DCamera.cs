@@ -1,0 +1,9 @@
+/*
+ * 2D Toolkit camera subclass that adds no members of its own.
+ */
+using UnityEngine;
+
+public class Belviria2DCamera : tk2dCamera
+{
+
+}

@@ -1,0 +1,8 @@
+/*
+ * Plain class with no fields or methods.
+ */
+using UnityEngine;
+
+public class Belviria3DCamera
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BelviriaGameSpawner {
+	public BelviriaGameStage stage;
+	public string enemyID;
+	public int chance;
+}

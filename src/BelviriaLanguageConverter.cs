@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BelviriaLanguageConverter : BelviriaMonoBehaviour {
+
+	public UILabel label;
+
+	private bool initialized=false;
+}

@@ -1,0 +1,9 @@
+/*
+ * Plain class with no fields or methods.
+ */
+using UnityEngine;
+
+public class BelviriaMapNode
+{
+ 
+}

@@ -1,0 +1,8 @@
+public class BelviriaMessage {
+
+    #region Message names.
+
+    public const string NEXT_MAP="nextMap";
+
+    #endregion
+}

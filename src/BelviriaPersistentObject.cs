@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BelviriaPersistentObject : MonoBehaviour {
+
+	void Awake()
+	{
+		DontDestroyOnLoad(this);
+	}
+}

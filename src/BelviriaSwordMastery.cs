@@ -1,0 +1,5 @@
+using UnityEngine;
+using PathologicalGames;
+public class BelviriaSwordMastery : BelviriaSkill 
+{
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class BelviriaUIParticleController : MonoBehaviour 
+{
+	public static BelviriaUIParticleController core;
+	public BelviriaUIParticle buyUpgradeParticle;
+	
+	void Awake()
+	{
+		core = this;
+	}
+	
+	public void Show(BelviriaUIParticle particle, Vector3 uiPos)
+	{
+		GameObject go = Object.Instantiate(particle.gameObject) as GameObject;
+		go.transform.position = uiPos;
+	}
+	
+	public void ShowUpgradeParticle(Vector3 uiPos)
+	{
+		GameObject go = Object.Instantiate(buyUpgradeParticle.gameObject) as GameObject;
+		go.transform.position = uiPos;
+	}
+}

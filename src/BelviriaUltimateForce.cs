@@ -1,0 +1,8 @@
+using UnityEngine;
+using PathologicalGames;
+public class BelviriaUltimateForce : BelviriaSkill 
+{
+	
+
+
+}
