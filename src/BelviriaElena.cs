@@ -1140,20 +1140,20 @@ public class BelviriaElena : BelviriaUnit {
 		
 		// W moves by −RunSpeed·dt on y and S by +; A and D move on x. Both axes can move in the
 		// same frame, each at full speed.
-		if(BelviriaGameController.instance.keyCode[KeyCode.W]) {
+		if(BelviriaGameController.instance.keyCode[BelviriaGameController.KEY_W]) {
 			startRun = true;
 			this.transform.Translate(0f
 				, -(RunSpeed * Time.deltaTime), 0f);
-		} else if(BelviriaGameController.instance.keyCode[KeyCode.S]) {
+		} else if(BelviriaGameController.instance.keyCode[BelviriaGameController.KEY_S]) {
 			startRun = true;
 			this.transform.Translate(0f
 				, RunSpeed * Time.deltaTime, 0f);
 		}
-		if(BelviriaGameController.instance.keyCode[KeyCode.A]) {
+		if(BelviriaGameController.instance.keyCode[BelviriaGameController.KEY_A]) {
 			startRun = true;
 			this.transform.Translate(-(RunSpeed * Time.deltaTime)
 				, 0f, 0f);
-		} else if(BelviriaGameController.instance.keyCode[KeyCode.D]) {
+		} else if(BelviriaGameController.instance.keyCode[BelviriaGameController.KEY_D]) {
 			startRun = true;
 			this.transform.Translate(RunSpeed * Time.deltaTime
 				, 0f, 0f);

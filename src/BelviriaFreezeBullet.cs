@@ -12,7 +12,7 @@ public class BelviriaFreezeBullet : BelviriaBullet {
 		protected override void GetDamage () {
 				int finalDamage = Random.Range((int) (this.damage * 0.75f), (int) (this.damage * 1.25f));
 		
-				this.target.GetDamage(finalDamage, this.owner, (int)BelviriaAreaOfEffect.DamageType.LIGHTNING, false, 0f, 0f, null, 0f);
+				this.target.GetDamage(finalDamage, this.owner, BelviriaUnit.DMG_TUNDHER, false, 0f, 0f, null, 0f);
 		
 				this.damage = finalDamage;
 		

@@ -4,6 +4,8 @@ using System.Xml;
 
 public class BelviriaGameData {
 
+	public enum EQUIMENT_TYPE { WEAPON, ARMOR, ACCESSORY, TALISMAN }
+
 	public static bool enableBackButton;
 	public static string BUNDLE_ID = "com.pellarix.kitariaforcebenderandroid";
 

@@ -328,7 +328,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		gameElapsed = 0f;
 	}
 
-	public static void ShowDamage(int val, bool crit, BelviriaUnit unit, int type)
+	public static void ShowDamage(int val, bool crit, BelviriaUnit unit, int type = 0)
 	{
 		instance.damageMgr.Show(val, crit, unit, type);
 	}
@@ -443,7 +443,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	private void InitGameUnit()
 	{
-		elena.InitSprite();
+		elena.InitSprite(elena.transform.position.x, elena.transform.position.y);
 		elena.ReInitNewAttributes();
 		elena.ResetUnit();
 		miniMap.AddIndicator(elena.gameObject, "Lucy");
@@ -650,7 +650,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	private void InitGameController()
 	{
-		gameController.InitController();
+		gameController.InitController(gameController.controllerMode);
 	}
 
 	public static void AddIndicator(BelviriaUnit unit, string type)

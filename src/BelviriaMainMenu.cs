@@ -74,6 +74,7 @@ public class BelviriaMainMenu : BelviriaMonoBehaviour {
 		BelviriaFingerGesture.instance.ChangeGestureMessageTarget (gameObject);
 		
 		blinkElapsed = blinkDelay;
+		ManipulateAllText ();
 		animatedButtons = new UILabel [] {newGameButton, continueButton, howToButton, optionsButton, creditsButton};
 		if (PlayerPrefs.HasKey ("qs87172heuwh")) {
 			continueEnabled = true;

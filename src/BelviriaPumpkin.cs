@@ -343,12 +343,12 @@ public class BelviriaPumpkin : BelviriaEnemy
 		
 		if (targetUnit.abnormalStatus != null)
 		{
-			if (targetUnit.abnormalStatus.aType == (int)eAbnormalStatusType.Frozen)
+			if (targetUnit.abnormalStatus.aType == BelviriaAbnormal.FREEZE)
 			{
 				attackCombo = 3;
 				return;
 			}
-			else if (targetUnit.abnormalStatus.aType == (int)eAbnormalStatusType.Stun)
+			else if (targetUnit.abnormalStatus.aType == BelviriaAbnormal.STUNNED)
 			{
 				if (randomValue < 60)
 				{

@@ -802,7 +802,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
     }
     
 	protected virtual void ManageBlink() {
-		if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.FLASH_FREEZE) return;
+		if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.FREEZE) return;
 		
 		if(delayAfterHitElapsed < delayAfterHit) {
 			delayAfterHitElapsed += Time.deltaTime;
@@ -965,7 +965,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			curHP -= damage;
 			
 			bool cleanse = false;
-			if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.FLASH_FREEZE) {
+			if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.FREEZE) {
 				abnormalStatus.Finish();
 				cleanse = true;
 			}
@@ -1085,7 +1085,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		if(target.isDied) {return;}
 		
 		if(target.abnormalStatus != null) {
-			if(target.abnormalStatus.aType == BelviriaAbnormal.POISON) {
+			if(target.abnormalStatus.aType == BelviriaAbnormal.POISONED) {
 				target.abnormalStatus.ResetDuration();
 				return;
 			}
@@ -1114,7 +1114,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		if(target.isDied) {return;}
 		
 		if(target.abnormalStatus != null) {
-			if(target.abnormalStatus.aType == BelviriaAbnormal.FLASH_FREEZE) {
+			if(target.abnormalStatus.aType == BelviriaAbnormal.FREEZE) {
 				target.abnormalStatus.Finish();
 				return;
 			}
@@ -1252,34 +1252,34 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 
 		if(unitMode == BOSS || unitMode == MINI_BOSS) {
 			if(tmpRand < 80) {
-				BelviriaGamePlay.DropItem(position, BelviriaItem.SILVER_HP, additionalItemValue);
+				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.SILVER, additionalItemValue);
 			}
 			else {
-				BelviriaGamePlay.DropItem(position, BelviriaItem.GOLD_HP, additionalItemValue);
+				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.GOLD, additionalItemValue);
 			}
 			done = true;
 		}
 
 		if(tmpRand < -1) {
-			BelviriaGamePlay.DropItem(position, BelviriaItem.MANA, 0);
+			BelviriaGamePlay.DropItem(position, BelviriaItemDrop.DIAMOND, 0);
 		}
 		else if(tmpRand < 83) {
 			tmpRand = UnityEngine.Random.Range(1,100);
 			if(tmpGoldPer > tmpRand && !done) {
                 Debug.Log("Drop Gold !!");
                 done = true;
-				BelviriaGamePlay.DropItem(position, BelviriaItem.GOLD_HP, additionalItemValue);
+				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.GOLD, additionalItemValue);
 			}
 			
 			tmpRand = UnityEngine.Random.Range(1,100);
 			if(tmpSilverPer > tmpRand && !done) {
 				done = true;
-				BelviriaGamePlay.DropItem(position, BelviriaItem.SILVER_HP, additionalItemValue);
+				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.SILVER, additionalItemValue);
 			}
 			
 			if(!done) {
 				done = true;
-				BelviriaGamePlay.DropItem(position, BelviriaItem.HP, additionalItemValue);
+				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.CHOPPER, additionalItemValue);
 			}
 			
 		}
@@ -1341,7 +1341,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		bool status = false;
 		if(abnormalStatus != null)
 		{
-			if(abnormalStatus.aType == BelviriaAbnormal.FLASH_FREEZE || abnormalStatus.aType == BelviriaAbnormal.STUNNED)
+			if(abnormalStatus.aType == BelviriaAbnormal.FREEZE || abnormalStatus.aType == BelviriaAbnormal.STUNNED)
 			{
 				status = true;
 			}
@@ -1436,7 +1436,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		
 		//Handling Hit protection
 		bool isPoisoned = false;
-		if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.POISON) isPoisoned = true;
+		if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.POISONED) isPoisoned = true;
 		if(unitClan == 0) {
 			if(hitProtection || isPoisoned) {
 				if(hitProtectionElapsed < hitProtectionDelay) {

@@ -298,7 +298,7 @@ public class BelviriaWispBoss : BelviriaEnemy
 		
 		int randomValue = UnityEngine.Random.Range(0, 100);
 		
-		if (targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == (int)eAbnormalStatusType.Frozen)
+		if (targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == BelviriaAbnormal.FREEZE)
 		{
 			attackCombo = 1;
 			return;

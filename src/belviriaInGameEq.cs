@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BelviriaInGameEq : BelviriaInGameItem
 {
-    public GameData.EQUIMENT_TYPE eqType;
+    public BelviriaGameData.EQUIMENT_TYPE eqType;
     public UISprite bg;
     public UISprite icon;
     public UILabel eqName;

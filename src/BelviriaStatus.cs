@@ -1,0 +1,8 @@
+public class BelviriaStatus {
+
+	public string id;
+
+	public BelviriaStatus(string id) {
+		this.id = id;
+	}
+}

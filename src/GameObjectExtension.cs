@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class GameObjectExtension {
+	public static void NGUISetActive(this GameObject go, bool state) {
+		NGUITools.SetActive(go, state);
+	}
+}
