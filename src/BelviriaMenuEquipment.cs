@@ -216,6 +216,8 @@ public class BelviriaMenuEquipment : BelviriaMenu
 		public override void Show ()
 		{
 				base.Show ();
+
+				Init ();
 		
 				UpdateValue ();
 		

@@ -20,9 +20,10 @@ public class BelviriaServiceBilling {
 	public virtual void AddProduct(string sku) { Debug.Log("[billing] product " + sku); }
 	public virtual void Activate() { Debug.Log("[billing] activated"); }
 
-	/// <summary>The store answers every purchase unpaid.</summary>
+	/// <summary>The store answers every purchase unpaid, and tells the player so in its own window.</summary>
 	public virtual void Purchase(string sku, Action<BillingResult> onPurchase, Action<BillingResult> onConsume) {
 		Debug.Log("[billing] purchase " + sku + ": not paid");
+		AndroidMessage.Create("Store", "Payment not completed: nothing was charged.");
 		if(onPurchase != null) onPurchase(new BillingResult { isSuccess = false, message = "Payment not completed", purchase = new BillingPurchase { SKU = sku } });
 	}
 	public virtual void Consume(string sku, Action<BillingResult> onConsume) {
