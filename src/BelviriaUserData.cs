@@ -133,6 +133,18 @@ public class BelviriaUserData
 		MaxCritical = 0;
 		totalScore = 0;
 		
+		// A new game starts every skill, item and achievement from nothing.
+		for(int i = 0, c = BelviriaSkill.allSkillData.Count; i < c; ++i)
+		{
+			BelviriaSkill.allSkillData[i].Level = 0;
+			BelviriaSkill.allSkillData[i].count = 0;
+		}
+		for(int i = 0, c = BelviriaAchievementData.allAcvData.Count; i < c; ++i)
+		{
+			BelviriaAchievementData.allAcvData[i].currentValue = 0;
+			BelviriaAchievementData.allAcvData[i].collected = false;
+		}
+		
 		LoadEquipmentData(true);
 		LoadSkill(true);
 		LoadItemData(true);
