@@ -1101,6 +1101,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 				if (!unitPaused)
 				{
 					RefreshHPMPBar();
+					if (bossEnemy != null) UpdateGameBoss();
 				}
 				if (touchSkillElapsed < touchSkillExecute)
 				{

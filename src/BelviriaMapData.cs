@@ -60,7 +60,7 @@ public class BelviriaMapData {
 					gameSpawner.chance = cur + int.Parse (el3.Attribute ("chance").Value);
 					gameSpawner.stage = stage;
 					stage.stageEnemy.Add (gameSpawner);
-					cur += gameSpawner.chance;
+					cur = gameSpawner.chance;
 				}
 				
 				

@@ -27,6 +27,11 @@ public class tk2dBaseSprite : MonoBehaviour {
 	public tk2dSpriteCollectionData Collection;
 	public int spriteId;
 
+	// tk2d sprites require a MeshRenderer: one added at run time brings its renderer along.
+	void Awake() {
+		if(GetComponent<Renderer>() == null) gameObject.AddComponent<MeshRenderer>();
+	}
+
 	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
 	public void SetSprite(string spriteName) {
 		if(Collection != null) spriteId = Collection.GetSpriteIdByName(spriteName);
