@@ -11,6 +11,9 @@ public class BelviriaServiceAds : MonoBehaviour {
 	bool adShowing = false;
 	bool isIntersitialCaching = false;
 	bool isUnitAdCaching = false;
+
+	BannerView bannerView;
+	InterstitialAd interstitial;
      
      void Awake()
 	{
@@ -20,10 +23,26 @@ public class BelviriaServiceAds : MonoBehaviour {
 	// ================================== Controller ===============================
 	public void ShowBannerAds(bool request = false)
 	{
+		if(bannerView == null)
+		{
+			bannerView = new BannerView(ADD_UNIT_ID);
+			bannerView.AdLoaded += HandleAdLoaded;
+			request = true;
+		}
+		if(request)
+		{
+			isUnitAdCaching = true;
+			bannerView.LoadAd();
+		}
+		bannerView.Show();
+		adShowing = true;
 	}
 
 	public void HideBannerAds()
 	{
+		if(bannerView != null)
+			bannerView.Hide();
+		adShowing = false;
 	}
 
 	public void ShowInterstitialAds(bool request = false)
@@ -37,6 +56,10 @@ public class BelviriaServiceAds : MonoBehaviour {
      public void CacheIntersitial()
 	{
 		Debug.Log("Caching Interstitial Ads");
+		isIntersitialCaching = true;
+		interstitial = new InterstitialAd(INTERSTITIAL_ID);
+		interstitial.AdLoaded += HandleInterstitialLoaded;
+		interstitial.LoadAd();
 	}
 
 	public void CacheUnitAd()
@@ -46,14 +69,22 @@ public class BelviriaServiceAds : MonoBehaviour {
 
 	public void ShowIntersitial()      
      {
+		if(interstitial != null && receiveInterstitialCache)
+		{
+			interstitial.Show();
+			receiveInterstitialCache = false;
+		}
      }
      
      void HandleInterstitialLoaded()
 	{
+		isIntersitialCaching = false;
+		receiveInterstitialCache = true;
 	}
 
 	void HandleAdLoaded()
 	{
+		isUnitAdCaching = false;
 	}
      
      void OnDisable()

@@ -176,5 +176,13 @@ namespace Belviria.Tests {
 			game.Do("key Escape", "wait 1", "tap YES");
 			Assert.True(game.Quit);
 		}
+	
+		[Fact]
+		public void ServicesReachTheirStandIns() {
+			if(Isolated.Outside(this)) return;
+			string log = Play("wait 2|tap MMBG|wait 1|tap Leaderboard|wait 1|tap shareBtn|wait 1|tap NewGame|wait 3|tap skipButton|wait 7|tap profileButton|wait 1").Log();
+			foreach(string line in new[] { "[ads] banner shown", "[ads] banner hidden", "[services] show leaderboard", "[social] share image", "[services] submit score", "[analytics] event Game/Open_Menu" })
+				Assert.Contains(line, log);
+		}
 	}
 }
