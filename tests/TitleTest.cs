@@ -78,5 +78,21 @@ namespace Belviria.Tests {
 			Assert.Contains("level: 1", profile);
 			Assert.Contains("Gold : 1.000", profile);
 		}
+	
+		[Fact]
+		public void EpilogueEndsOnTheCreditsWhoseBackLeavesForTheWorldMap() {
+			if(Isolated.Outside(this)) return;
+			Game game = Play(NewGame + "|tap skipButton|wait 7");
+			BelviriaGameData.showEpilogue = true;
+			BelviriaRootController.instance.ShowTransitionSceneLoading("BelviriaPrologue");
+			game.Do("wait 4");
+			Assert.Contains("Az", game.Show());
+			for(int i = 0; i < 12 && !BelviriaCreditsController.IsInMe; i++) game.Do("tap chatBG", "wait 2");
+			game.Do("wait 6");
+			Assert.True(BelviriaCreditsController.IsInMe);
+			Assert.Contains("Credits", game.Show());
+			game.Do("tap creditsBack", "wait 3");
+			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
+		}
 	}
 }
