@@ -1095,7 +1095,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 				else
 				{
 					second = (int)(gameElapsed % 60f);
-					miliseconds = (int)(gameElapsed * 1000f % 60f);
+					miliseconds = (int)(gameElapsed * 100f % 100f);
 					minutes = (int)(gameElapsed / 60f % 60f);
 				}
 				if (!unitPaused)

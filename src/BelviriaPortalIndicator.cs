@@ -21,7 +21,7 @@ public class BelviriaPortalIndicator : MonoBehaviour {
 	
 	void Update () {
 		showElapsed += Time.deltaTime;
-		if (isShowing == false && showElapsed < showDelay) {
+		if (isShowing == false) {
 			rootPanel.alpha = showElapsed/showDelay;
 			if (showElapsed >= showDelay) {
 				rootPanel.alpha = 1f;
