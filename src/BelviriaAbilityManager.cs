@@ -13,10 +13,7 @@ public class BelviriaAbilityManager {
 	/// feather revives Elena.
 	/// </summary>
 	public void UseItem(string id, BelviriaElena elena, BelviriaSkillData skillData) {
-		if(elena == null || skillData == null) return;
-		
 		BelviriaGamePlay gamePlay = BelviriaGamePlay.instance;
-		if(gamePlay == null) return;
 		
 		// The elixir's 99999 means "all": the amount is capped at the maximum so the number
 		// shown is the one healed at most.
@@ -41,7 +38,7 @@ public class BelviriaAbilityManager {
 			break;
 		case "tearDrop":
 			Cure(elena, BelviriaAbnormal.BLIND);
-			if(BelviriaSkillEffect.core != null && BelviriaSkillEffect.core.IsBlindShowing) {
+			if(BelviriaSkillEffect.core.IsBlindShowing) {
 				BelviriaSkillEffect.core.HideBlind();
 			}
 			break;
@@ -51,9 +48,6 @@ public class BelviriaAbilityManager {
 		case "phoenixFeather":
 			elena.Resurrection();
 			break;
-		default:
-			if(BelviriaGameData.showLogs) { Debug.Log("Unknown item : " + id); }
-			break;
 		}
 	}
 	
@@ -61,8 +55,6 @@ public class BelviriaAbilityManager {
 	/// Starts Elena's move for a Sword skill; its damage and id already sit in her sword data.
 	/// </summary>
 	public void UseSwordSkill(string id, BelviriaElena elena, BelviriaSkillData skillData) {
-		if(elena == null) return;
-		
 		switch(id) {
 		case "bowlingBash":
 			elena.SharpBash();
@@ -75,9 +67,6 @@ public class BelviriaAbilityManager {
 			break;
 		case "tripleStrike":
 			elena.HundredSlash();
-			break;
-		default:
-			if(BelviriaGameData.showLogs) { Debug.Log("Unknown sword skill : " + id); }
 			break;
 		}
 	}

@@ -62,12 +62,8 @@ public class BelviriaGameMgr : MonoBehaviour {
 	/// </summary>
 	public void GenerateMapData() {
 		curMapData = BelviriaGameData.curMapData;
-		if(curMapData == null || curMapData.mapStage == null || curMapData.mapStage.Count == 0) {
-			Debug.LogError("Game Mgr : no map data to play");
-			return;
-		}
 		gamePool = PoolManager.Pools["Game"];
-		goldRatio = Mathf.Max(0, curMapData.goldRatio);
+		goldRatio = curMapData.goldRatio;
 		lastStage = false;
 		bossDied = false;
 		boss = null;
@@ -84,9 +80,6 @@ public class BelviriaGameMgr : MonoBehaviour {
 	/// Called while the screen is dark between two stages: clears the old stage and starts the next.
 	/// </summary>
 	public void NextStage() {
-		if(curMapData == null) {
-			return;
-		}
 		DespawnAllEnemy(false);
 		BelviriaGamePlay.HidePortal();
 		if(stageIndex + 1 < curMapData.mapStage.Count) {
@@ -99,9 +92,6 @@ public class BelviriaGameMgr : MonoBehaviour {
 	/// have faded out. A boss death ends the map; other deaths count towards the portal.
 	/// </summary>
 	public void EnemyDied(BelviriaUnit unit) {
-		if(unit == null) {
-			return;
-		}
 		if(unit.unitMode == BelviriaUnit.BOSS) {
 			if(BelviriaGameData.showLogs) {
 				Debug.Log("Game Mgr : boss " + unit.name + " died");
@@ -128,13 +118,6 @@ public class BelviriaGameMgr : MonoBehaviour {
 		spawnCount++;
 		BelviriaGameSpawner spawner = PickSpawner();
 		BelviriaEnemy prefab = BelviriaGameResource.instance.GetEnemy(spawner.enemyID);
-		if(prefab == null) {
-			// Counted as come and gone, so the stage can still end.
-			Debug.LogError("Game Mgr : enemy not found " + spawner.enemyID);
-			diedCount++;
-			OpenPortalIfDone();
-			return;
-		}
 		BelviriaEnemy enemy = gamePool.Spawn(prefab.transform).GetComponent<BelviriaEnemy>();
 		Vector2 pos = GetSpawnPosition();
 		enemy.Spawn(pos.x, pos.y);
@@ -248,10 +231,6 @@ public class BelviriaGameMgr : MonoBehaviour {
 
 	private void SpawnBoss() {
 		BelviriaEnemy prefab = BelviriaGameResource.instance.GetEnemy(curMapData.boss);
-		if(prefab == null) {
-			Debug.LogError("Game Mgr : boss not found " + curMapData.boss);
-			return;
-		}
 		boss = gamePool.Spawn(prefab.transform).GetComponent<BelviriaEnemy>();
 		boss.Spawn(BOSS_X, BOSS_Y);
 		BelviriaGamePlay.AddIndicator(boss, BelviriaMiniMap.BOSS);
@@ -276,11 +255,7 @@ public class BelviriaGameMgr : MonoBehaviour {
 	/// </summary>
 	private BelviriaGameSpawner PickSpawner() {
 		List<BelviriaGameSpawner> list = curStage.stageEnemy;
-		int total = list[list.Count - 1].chance;
-		if(total <= 0) {
-			return list[Random.Range(0, list.Count)];
-		}
-		int roll = Random.Range(0, total);
+		int roll = Random.Range(0, list[list.Count - 1].chance);
 		for(int i = 0, iLen = list.Count; i < iLen; i++) {
 			if(list[i].chance > roll) {
 				return list[i];
