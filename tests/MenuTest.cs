@@ -184,5 +184,21 @@ namespace Belviria.Tests {
 			foreach(string line in new[] { "[ads] banner shown", "[ads] banner hidden", "[services] show leaderboard", "[social] share image", "[services] submit score", "[analytics] event Game/Open_Menu" })
 				Assert.Contains(line, log);
 		}
+	
+		[Fact]
+		public void DemoOpensNoMapAfterItsLastOne() {
+			if(Isolated.Outside(this)) return;
+			Game game = Play(WorldMap);
+			// As the result of a cleared map 7 leaves it.
+			BelviriaGameData.curMapLevel = 7;
+			User.userLastMapLevel = 7;
+			User.userFinishTheLevel = true;
+			BelviriaGameData.curLastLapTime = "00:40:00";
+			BelviriaResultController.fromMe = true;
+			BelviriaRootController.instance.ShowTransitionSceneLoading("BelviriaWorldMap", 1f);
+			game.Do("wait 3", "tap menuBack", "wait 1");
+			Assert.Contains("Demo Version Finish", game.Log());
+			Assert.Equal(7, User.userLastMapLevel);
+		}
 	}
 }

@@ -110,6 +110,7 @@ namespace Belviria.Tests {
 			game.Do("tap resultOK", "wait 4", "tap menuBack", "wait 1");
 			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
 			Assert.StartsWith("1-" + time + "_", PlayerPrefs.GetString("ma18eyuhqeo0"));
+			Assert.Equal(2, BelviriaUserData.core.userLastMapLevel);
 		}
 
 		[Fact]
