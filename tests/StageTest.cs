@@ -111,6 +111,7 @@ namespace Belviria.Tests {
 			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
 			Assert.StartsWith("1-" + time + "_", PlayerPrefs.GetString("ma18eyuhqeo0"));
 			Assert.Equal(2, BelviriaUserData.core.userLastMapLevel);
+			Assert.Contains("[ads] interstitial shown", game.Log());
 		}
 
 		[Fact]
