@@ -124,12 +124,6 @@ namespace DG.Tweening {
 		public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) {
 			return To(t, duration, () => t.position, v => t.position = v, v => new Vector3(v.x, endValue, v.z));
 		}
-		public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) {
-			return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => endValue);
-		}
-		public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) {
-			return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => new Vector3(endValue, v.y, v.z));
-		}
 		public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) {
 			return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => new Vector3(v.x, endValue, v.z));
 		}

@@ -37,9 +37,7 @@ public class FingerUpEvent : FingerEvent {
 public class FingerHoverEvent : FingerEvent { public override string Name { get { return "OnFingerHover"; } } }
 public class FingerMotionEvent : FingerEvent {
 	public FingerMotionPhase Phase;
-	/// <summary>Moving fingers give OnFingerMove, resting ones OnFingerStationary.</summary>
-	public bool Stationary;
-	public override string Name { get { return Stationary ? "OnFingerStationary" : "OnFingerMove"; } }
+	public override string Name { get { return "OnFingerMove"; } }
 }
 
 public abstract class Gesture {

@@ -19,19 +19,15 @@ public class BannerView {
 
 public class InterstitialAd {
 	readonly string unitId;
-	bool loaded;
 	public event Action AdLoaded;
 
 	public InterstitialAd(string adUnitId) { unitId = adUnitId; }
 
 	public void LoadAd() {
-		loaded = true;
 		Debug.Log("[ads] interstitial " + unitId + " loaded");
 		if(AdLoaded != null) AdLoaded();
 	}
-	public bool IsLoaded() { return loaded; }
 	public void Show() {
 		Debug.Log("[ads] interstitial shown");
-		loaded = false;
 	}
 }

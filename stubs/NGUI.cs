@@ -33,7 +33,6 @@ public class UISprite : UIWidget {
 }
 
 public class UITexture : UIWidget {
-	public Texture mainTexture;
 }
 
 public class UIPanel : MonoBehaviour {
@@ -42,17 +41,6 @@ public class UIPanel : MonoBehaviour {
 }
 
 public class UIGrid : MonoBehaviour {
-	public float cellWidth = 200f, cellHeight = 200f;
-	public bool sorted;
-	/// <summary>Lays the active children out in a column, cellHeight apart.</summary>
-	public void Reposition() {
-		int i = 0;
-		foreach(Transform child in transform) {
-			if(!child.gameObject.activeSelf) continue;
-			child.localPosition = new Vector3(0, -cellHeight * i, 0);
-			i++;
-		}
-	}
 }
 
 public class UIScrollView : MonoBehaviour {
@@ -70,25 +58,20 @@ public class UIInput : MonoBehaviour {
 }
 
 public class UIButtonScale : MonoBehaviour {
-	public Transform tweenTarget;
 }
 
 public class UIButtonMessage : MonoBehaviour {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
 	public GameObject target;
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren;
 
 	void OnClick() {
-		if(enabled && trigger == Trigger.OnClick) Send();
+		if(enabled) Send();
 	}
 
 	void Send() {
 		if(string.IsNullOrEmpty(functionName)) return;
 		GameObject t = target != null ? target : gameObject;
-		if(includeChildren) t.BroadcastMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		else t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

@@ -16,8 +16,6 @@ namespace PathologicalGames {
 			}
 		}
 		public bool ContainsKey(string name) { return pools.ContainsKey(name) && pools[name] != null; }
-		public bool TryGetValue(string name, out SpawnPool pool) { return pools.TryGetValue(name, out pool) && pool != null; }
-		public SpawnPool Create(string name) { return Create(name, new GameObject(name + "Pool")); }
 		/// <summary>Adds a pool with the given name to the object.</summary>
 		public SpawnPool Create(string name, GameObject owner) {
 			creating = name;
@@ -90,9 +88,7 @@ namespace PathologicalGames {
 		}
 
 		public Transform Spawn(Transform prefab) { return Spawn(prefab, prefab.position, prefab.rotation); }
-		public Transform Spawn(GameObject prefab) { return Spawn(prefab.transform); }
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent) {
+		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) {
 			PrefabPool p = PoolOf(prefab);
 			Transform inst = null;
 			while(p.despawned.Count > 0 && inst == null) {
@@ -100,7 +96,6 @@ namespace PathologicalGames {
 				p.despawned.RemoveAt(0);
 			}
 			if(inst == null) inst = p.Make();
-			if(parent != null) inst.SetParent(parent, false);
 			inst.position = pos;
 			inst.rotation = rot;
 			p.spawned.Add(inst);
@@ -122,10 +117,6 @@ namespace PathologicalGames {
 		}
 		public void Despawn(Transform instance, float seconds) {
 			timed.Add(new KeyValuePair<Transform, float>(instance, Time.time + seconds));
-		}
-		public void DespawnAll() {
-			foreach(PrefabPool p in prefabPools.Values)
-				foreach(Transform t in p.spawned.ToArray()) Despawn(t);
 		}
 
 		public bool IsSpawned(Transform instance) {

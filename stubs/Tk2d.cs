@@ -32,17 +32,9 @@ public class tk2dBaseSprite : MonoBehaviour {
 		if(GetComponent<Renderer>() == null) gameObject.AddComponent<MeshRenderer>();
 	}
 
-	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
-	public void SetSprite(string spriteName) {
-		if(Collection != null) spriteId = Collection.GetSpriteIdByName(spriteName);
-	}
-	public tk2dSpriteDefinition CurrentSprite {
-		get { return Collection != null && spriteId < Collection.spriteDefinitions.Length ? Collection.spriteDefinitions[spriteId] : null; }
-	}
 }
 
 public class tk2dSprite : tk2dBaseSprite { }
-public class tk2dSlicedSprite : tk2dBaseSprite { }
 
 public class tk2dTextMesh : MonoBehaviour {
 	[SerializeField] string mText = string.Empty;
@@ -60,8 +52,6 @@ public class tk2dCamera : MonoBehaviour { }
 public class tk2dSpriteAnimationFrame {
 	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
-	public bool triggerEvent;
-	public string eventInfo = string.Empty;
 }
 
 public class tk2dSpriteAnimationClip {
@@ -94,9 +84,7 @@ public class tk2dSpriteAnimation : MonoBehaviour {
 public class tk2dSpriteAnimator : MonoBehaviour {
 	public tk2dSpriteAnimation Library;
 	public int DefaultClipId;
-	public bool playAutomatically;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
-	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
 
 	tk2dSpriteAnimationClip currentClip;
 	float clipTime;
@@ -105,19 +93,13 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
 	public int CurrentFrame { get { return currentFrame; } }
-	public bool Playing { get { return playing; } }
 	public bool Paused { get { return paused; } }
-	public float ClipFps { get { return currentClip != null ? currentClip.fps : 0; } }
 	public tk2dSpriteAnimationClip DefaultClip { get { return GetClipById(DefaultClipId); } }
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
 
 	public tk2dSpriteAnimationClip GetClipById(int id) { return Library != null ? Library.GetClipById(id) : null; }
 	public tk2dSpriteAnimationClip GetClipByName(string name) { return Library != null ? Library.GetClipByName(name) : null; }
-	public int GetClipIdByName(string name) { return Library != null ? Library.GetClipIdByName(name) : -1; }
 
-	void Start() {
-		if(playAutomatically && currentClip == null) Play(DefaultClip);
-	}
 
 	public void Play() { Play(currentClip ?? DefaultClip); }
 	public void Play(string name) {
@@ -143,7 +125,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		SetFrame(frame);
 	}
 	public void Stop() { playing = false; paused = false; }
-	public void StopAndResetFrame() { Stop(); SetFrame(0); }
 	public void Pause() { paused = true; }
 	public void Resume() { paused = false; }
 	public bool IsPlaying(string name) { return playing && currentClip != null && currentClip.name == name; }
@@ -190,7 +171,5 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 		if(frame == currentFrame) return;
 		currentFrame = frame;
 		ShowFrame();
-		tk2dSpriteAnimationFrame f = currentClip.frames[frame];
-		if(f != null && f.triggerEvent && AnimationEventTriggered != null) AnimationEventTriggered(this, currentClip, frame);
 	}
 }

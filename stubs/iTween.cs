@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class iTween {
-	class ValueTween { public GameObject target; public float from, to, time, elapsed; public string onUpdate; public bool linear; }
+	class ValueTween { public GameObject target; public float from, to, time, elapsed; public string onUpdate; }
 	static readonly List<ValueTween> tweens = new List<ValueTween>();
 	static bool hooked;
 
@@ -21,8 +21,7 @@ public class iTween {
 			from = System.Convert.ToSingle(args["from"]),
 			to = System.Convert.ToSingle(args["to"]),
 			time = args.ContainsKey("time") ? System.Convert.ToSingle(args["time"]) : 1f,
-			onUpdate = args["onupdate"] as string,
-			linear = "linear".Equals(args["easetype"] as string)
+			onUpdate = args["onupdate"] as string
 		};
 		tweens.Add(t);
 		if(!hooked) { hooked = true; PlayerLoop.afterUpdate += Tick; }
@@ -33,7 +32,7 @@ public class iTween {
 			if(t.target == null) { tweens.Remove(t); continue; }
 			t.elapsed += Time.deltaTime;
 			float k = t.time <= 0 ? 1f : Mathf.Clamp01(t.elapsed / t.time);
-			float e = t.linear || k >= 1f ? k : 1f - Mathf.Pow(2f, -10f * k);
+			float e = k >= 1f ? k : 1f - Mathf.Pow(2f, -10f * k);
 			if(t.onUpdate != null) t.target.SendMessage(t.onUpdate, t.from + (t.to - t.from) * e, SendMessageOptions.DontRequireReceiver);
 			if(k >= 1f) tweens.Remove(t);
 		}

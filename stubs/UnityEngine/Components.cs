@@ -7,12 +7,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public class Camera : Behaviour {
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float depth;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public Color backgroundColor;
-		public int cullingMask = -1;
 
 		/// <summary>The first enabled, active camera tagged MainCamera.</summary>
 		public static Camera main {
@@ -22,8 +18,6 @@ namespace UnityEngine {
 			}
 		}
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
 			Vector3 c = transform.position;
@@ -35,12 +29,10 @@ namespace UnityEngine {
 			float h = orthographicSize;
 			return new Vector3(((p.x - c.x) / (2f * h * aspect) + 0.5f) * Screen.width, ((p.y - c.y) / (2f * h) + 0.5f) * Screen.height, p.z - c.z);
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
 	}
 
 	public class Collider : Component {
 		public bool enabled = true;
-		public bool isTrigger;
 		/// <summary>Box size in local units (the host sets it from the placeholder art).</summary>
 		public Vector3 size = Vector3.one;
 		public Vector3 center;
@@ -55,11 +47,8 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		public bool enabled = true;
-		public int sortingOrder;
-		public Material material, sharedMaterial;
 		/// <summary>Size of the drawn art in local units (blank placeholder art: set by the host).</summary>
 		public Vector3 size = Vector3.one;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds {
 			get {
 				Vector3 s = transform.lossyScale;
@@ -75,14 +64,9 @@ namespace UnityEngine {
 	}
 
 	public class AudioSource : Behaviour {
-		/// <summary>Whether one-shot sounds are written to the log as well as clips played.</summary>
-		public static bool logOneShots = false;
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake;
 		bool playing, paused;
 		float startedAt;
 
@@ -99,11 +83,9 @@ namespace UnityEngine {
 		}
 		public void Stop() { playing = false; paused = false; }
 		public void Pause() { if(playing) paused = true; }
-		public void UnPause() { paused = false; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) {
-			if(logOneShots) Debug.Log("[audio] one shot " + (c != null ? c.name : "(none)"));
-		}
+		// One-shot effects are many a second in a fight: only the clips played are logged.
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public class TextAsset : Object {
@@ -113,22 +95,13 @@ namespace UnityEngine {
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Mesh : Object { }
-	public class Material : Object {
-		public Color color = Color.white;
-	}
+	public class Material : Object { }
 
+	/// <summary>No particles are drawn: only the time the skills set is kept.</summary>
 	public class ParticleSystem : Component {
 		public float time;
-		public bool loop;
-		bool playing = true;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; time = 0; }
-		public void Stop() { playing = false; }
-		public void Stop(bool withChildren) { playing = false; }
-		public void Clear() { time = 0; }
-		public void Simulate(float t) { time += t; }
+		public void Stop(bool withChildren) { }
 	}
 
 	public class GUITexture : Behaviour {

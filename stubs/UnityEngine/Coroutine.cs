@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's coroutines: an IEnumerator stepped once a frame after Update,
-// waiting on null (next frame), WaitForSeconds (game time), WaitForEndOfFrame, a nested
-// IEnumerator or started Coroutine, and WWW (until the download ends).
+// waiting on null (next frame), WaitForSeconds (game time), a nested IEnumerator or started
+// Coroutine, and WWW (until the download ends).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,30 +12,24 @@ namespace UnityEngine {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction {
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
-		internal readonly string methodName;
 		object waitingOn;
 		float waitUntil;
 		int yieldFrame;
 		internal bool done;
 
-		Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+		Coroutine(MonoBehaviour owner, IEnumerator routine) {
 			this.owner = owner;
-			root = routine;
-			this.methodName = methodName;
 			stack.Push(routine);
 		}
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName) {
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
 			if(routine == null) return null;
-			Coroutine c = new Coroutine(owner, routine, methodName);
+			Coroutine c = new Coroutine(owner, routine);
 			if(!owner.gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return c;
@@ -75,27 +69,18 @@ namespace UnityEngine {
 			Stop();
 		}
 
-		bool Ready(bool endOfFrame) {
+		bool Ready() {
 			object w = waitingOn;
-			if(w is WaitForEndOfFrame) return endOfFrame;
-			if(endOfFrame) return false;
 			if(w is WaitForSeconds) return Time.time + 1e-4f >= waitUntil;
 			if(w is Coroutine c) return c.done;
 			if(w is WWW www) return www.isDone;
-			if(w is CustomYieldInstruction cy) return !cy.keepWaiting;
 			return Time.frameCount > yieldFrame;
 		}
 
-		internal static void Tick(bool endOfFrame) {
+		internal static void Tick() {
 			foreach(Coroutine c in running.ToArray())
-				if(!c.done && c.Ready(endOfFrame)) c.Step();
+				if(!c.done && c.Ready()) c.Step();
 		}
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator {
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 }

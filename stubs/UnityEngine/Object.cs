@@ -16,9 +16,7 @@ namespace UnityEngine {
 		readonly int instanceId = ++nextId;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public HideFlags hideFlags;
 
-		public int GetInstanceID() { return instanceId; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) {
@@ -43,10 +41,6 @@ namespace UnityEngine {
 			if(IsNull(obj)) return;
 			PlayerLoop.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) {
-			if(IsNull(obj)) return;
-			PlayerLoop.DestroyNow(obj);
-		}
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if(go != null) go.transform.root.gameObject.persistent = true;
@@ -67,7 +61,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 
@@ -100,7 +93,6 @@ namespace UnityEngine {
 		public bool activeInHierarchy {
 			get { return !destroyed && activeFlag && (tf.parent == null || tf.parent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value) {
 			if(activeFlag == value) return;
@@ -126,41 +118,21 @@ namespace UnityEngine {
 			foreach(Component c in components) if(type.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
-		public Component GetComponent(string type) {
-			foreach(Component c in components) if(c.GetType().Name == type && !c.destroyed) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() {
-			List<T> list = new List<T>();
-			foreach(Component c in components) if(c is T t && !c.destroyed) list.Add(t);
-			return list.ToArray();
-		}
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			T[] all = GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>() {
+			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
+		public T[] GetComponentsInChildren<T>() {
 			List<T> list = new List<T>();
-			Collect(this, includeInactive, list);
+			Collect(this, list);
 			return list.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> list) {
-			if(!includeInactive && !go.activeInHierarchy) return;
+		static void Collect<T>(GameObject go, List<T> list) {
+			if(!go.activeInHierarchy) return;
 			foreach(Component c in go.components) if(c is T t && !c.destroyed) list.Add(t);
-			foreach(Transform child in go.tf.children) Collect(child.gameObject, includeInactive, list);
-		}
-		public T GetComponentInParent<T>() {
-			for(Transform t = tf; t != null; t = t.parent) {
-				T c = t.gameObject.GetComponent<T>();
-				if(c != null) return c;
-			}
-			return default(T);
+			foreach(Transform child in go.tf.children) Collect(child.gameObject, list);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			bool received = false;
@@ -189,10 +161,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) {
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> list = new List<GameObject>();
 			foreach(GameObject go in PlayerLoop.SceneObjects())
@@ -209,22 +177,10 @@ namespace UnityEngine {
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
-		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component {
@@ -244,38 +200,15 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public bool useGUILayout = true;
 
 		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
-		public bool IsInvoking() { return PlayerLoop.IsInvoking(this, null); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			MethodInfo m = PlayerLoop.FindMessage(GetType(), methodName);
-			if(m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
-			return Coroutine.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
-		}
-		public void StopCoroutine(string methodName) { foreach(Coroutine c in coroutines.ToArray()) if(c.methodName == methodName) c.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach(Coroutine c in coroutines.ToArray()) if(c.root == routine) c.Stop(); }
-		public void StopCoroutine(Coroutine routine) { if(routine != null) routine.Stop(); }
-		public void StopAllCoroutines() { foreach(Coroutine c in coroutines.ToArray()) c.Stop(); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tip) { } }
 
 	/// <summary>Copies a game object hierarchy the way Instantiate does: serialized fields are
 	/// copied, and references into the copied hierarchy are pointed at the copies.</summary>

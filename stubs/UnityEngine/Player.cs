@@ -14,11 +14,8 @@ namespace UnityEngine {
 		public static int frameCount { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float deltaTime { get { return frameTime * scale; } }
 		public static float unscaledDeltaTime { get { return frameTime; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale {
 			get { return scale; }
 			set { scale = value < 0 ? 0 : value; }
@@ -43,51 +40,35 @@ namespace UnityEngine {
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
 
 		/// <summary>The host presses (true) or releases (false) a key before the next frame.</summary>
 		public static void SetKey(KeyCode key, bool pressed) {
 			if(pressed && held.Add(key)) down.Add(key);
 			if(!pressed && held.Remove(key)) up.Add(key);
 		}
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static int touchCount { get { return held.Contains(KeyCode.Mouse0) ? 1 : 0; } }
 		internal static void EndFrame() { down.Clear(); up.Clear(); }
 	}
 
 	public static class Screen {
 		public static int width { get { return 900; } }
 		public static int height { get { return 600; } }
-		public static float dpi { get { return 160f; } }
-		public static int sleepTimeout;
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public static class Application {
 		public static int targetFrameRate = 60;
-		public static bool runInBackground;
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isLoadingLevel { get { return PlayerLoop.pendingScene != null; } }
 		public static string loadedLevelName { get { return PlayerLoop.loadedScene; } }
-		public static bool isQuitting { get; private set; }
 
 		public static void LoadLevel(string name) { PlayerLoop.RequestScene(name); }
 
 		public static void Quit() {
-			isQuitting = true;
 			Debug.Log("Application.Quit");
 			PlayerLoop.onQuit?.Invoke();
 		}
-		internal static void ResetQuit() { isQuitting = false; }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 
@@ -161,11 +142,6 @@ namespace UnityEngine {
 			string v; int i;
 			return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : defaultValue;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) {
-			string v; float f;
-			return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : defaultValue;
-		}
 	}
 
 	public class AsyncOperation : YieldInstruction {
@@ -214,18 +190,11 @@ namespace UnityEngine {
 	public static class Debug {
 		/// <summary>Where the log goes (standard output unless the host or a test points it elsewhere).</summary>
 		public static TextWriter output = Console.Out;
-		public static int errorCount;
 		public static void Log(object message) { output.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarning(object message) { output.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogError(object message) { errorCount++; output.WriteLine("Error: " + message); }
+		public static void LogError(object message) { output.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { errorCount++; output.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static bool isDebugBuild { get { return false; } }
+		public static void LogException(Exception e) { output.WriteLine("Exception: " + e); }
 	}
 
 	public static class GUILayout {

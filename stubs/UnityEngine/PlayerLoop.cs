@@ -29,7 +29,6 @@ namespace UnityEngine {
 		public static Action onQuit;
 
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
-		public static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
 
 		/// <summary>Objects created inside this scope are assets (prefabs): not in the scene, no messages.</summary>
 		public static IDisposable AssetScope() { buildingAssets++; return new Scope(); }
@@ -70,7 +69,7 @@ namespace UnityEngine {
 			object[] args = ps.Length == 0 ? null : new object[] { withArg ? arg : null };
 			if(ps.Length == 1 && args[0] == null && ps[0].ParameterType.IsValueType) args[0] = Activator.CreateInstance(ps[0].ParameterType);
 			object result = Call(m, c, args);
-			if(result is IEnumerator routine && c is MonoBehaviour mb && !mb.destroyed) Coroutine.Start(mb, routine, name);
+			if(result is IEnumerator routine && c is MonoBehaviour mb && !mb.destroyed) Coroutine.Start(mb, routine);
 			return true;
 		}
 
@@ -201,9 +200,6 @@ namespace UnityEngine {
 		internal static void CancelInvoke(MonoBehaviour mb, string method) {
 			invokes.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method) {
-			return invokes.Exists(e => e.target == (object)mb && (method == null || e.method == method));
-		}
 
 		// ---- scenes ----
 		internal static void RequestScene(string name) {
@@ -246,13 +242,12 @@ namespace UnityEngine {
 			foreach(Behaviour b in behaviours.ToArray())
 				if(b.started && b.isActiveAndEnabled) Message(b, "Update");
 			RunInvokes();
-			Coroutine.Tick(false);
+			Coroutine.Tick();
 			afterUpdate?.Invoke();
 			foreach(Behaviour b in behaviours.ToArray())
 				if(b.started && b.isActiveAndEnabled) Message(b, "LateUpdate");
 			foreach(Behaviour b in behaviours.ToArray())
 				if(b.started && b.isActiveAndEnabled) Message(b, "OnGUI");
-			Coroutine.Tick(true);
 			EndOfFrame();
 			Time.Advance();
 			Input.EndFrame();

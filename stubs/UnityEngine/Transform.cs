@@ -38,14 +38,7 @@ namespace UnityEngine {
 		}
 
 		public Transform root { get { return parentTf == null ? this : parentTf.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public bool IsChildOf(Transform p) {
-			for(Transform t = this; t != null; t = t.parentTf) if(t == p) return true;
-			return false;
-		}
-		public void DetachChildren() { foreach(Transform c in children.ToArray()) c.SetParent(null, true); }
 
 		public Transform Find(string path) {
 			Transform cur = this;
@@ -70,10 +63,6 @@ namespace UnityEngine {
 		public Vector3 eulerAngles {
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
-		}
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
 		}
 		public Vector3 lossyScale {
 			get { return parentTf == null ? localScale : Vector3.Scale(parentTf.lossyScale, localScale); }
@@ -109,10 +98,6 @@ namespace UnityEngine {
 			Quaternion q = Quaternion.Euler(eulers);
 			if(relativeTo == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
-		}
-		public void LookAt(Vector3 worldPosition) {
-			Vector3 d = worldPosition - position;
-			rotation = Quaternion.Euler(0, 0, Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg);
 		}
 	}
 }
