@@ -34,7 +34,7 @@ public class BelviriaGameData {
 	public static bool modON = false;
 	public static bool skipPrologue = false;
 	public static bool openAllPortal = false;
-	public static bool openAllMap = true;
+	public static bool openAllMap = false;
 	public static bool showLogs = false;
 
 	//Level UP animation

@@ -14,11 +14,18 @@ namespace Belviria.Tests {
 
 		static BelviriaUserData User { get { return BelviriaUserData.core; } }
 
+		/// <summary>From the world map, map N started and won: its result's OK, then the profile it opens closed.</summary>
+		static Game ClearMap(Game game, int level) {
+			game.Do("tap map" + level, "wait 4", "tap howToBack", "wait 1");
+			BelviriaGamePlay.instance.StageSuccess();
+			return game.Do("wait 4", "tap resultOK", "wait 4", "tap menuBack", "wait 1");
+		}
+
 		[Fact]
-		public void WorldMapSelectsCyclesDragsAndStartsAMap() {
+		public void WorldMapSelectsCyclesDragsAndOpensTheNextMapOnceOneIsCleared() {
 			if(Isolated.Outside(this)) return;
-			Game game = Play(WorldMap + "|tap map2|wait 1");
-			Assert.Contains("mapNameLabel: Green Land", game.Show());
+			Game game = Play(WorldMap);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<BelviriaMap>());
 			int[] cycle = new int[3];
 			for(int i = 0; i < 3; i++) cycle[i] = game.Do("tap difficultyButton", "wait 0.5").Show().Contains("difficultyHard: Hard") ? 1 : game.Show().Contains("difficultyNightmare") ? 2 : 0;
 			Assert.Equal(new[] { 1, 2, 0 }, cycle);
@@ -26,7 +33,11 @@ namespace Belviria.Tests {
 			Vector3 before = container.position;
 			game.Do("drag WorldRoot -300 -100", "wait 0.5");
 			Assert.True(container.position.x < before.x && container.position.y < before.y);
-			game.Do("tap map2", "wait 3");
+			ClearMap(game, 1);
+			Assert.Contains("newInd: NEW", game.Show());
+			Assert.Contains("mapNameLabel: Green Land", game.Do("tap map2", "wait 1").Show());
+			Assert.Contains("ProfileLabel: Profile", game.Do("tap profileButton", "wait 1").Show());
+			game.Do("tap menuBack", "wait 1", "tap map2", "wait 3");
 			Assert.Equal("GamePlay", Application.loadedLevelName);
 			Assert.Equal("map2", BelviriaGameData.curMapData.id);
 			Assert.Equal("map2", PlayerPrefs.GetString("fuawa23dfhi"));
@@ -188,17 +199,15 @@ namespace Belviria.Tests {
 		[Fact]
 		public void DemoOpensNoMapAfterItsLastOne() {
 			if(Isolated.Outside(this)) return;
-			Game game = Play(WorldMap);
-			// As the result of a cleared map 7 leaves it.
-			BelviriaGameData.curMapLevel = 7;
-			User.userLastMapLevel = 7;
-			User.userFinishTheLevel = true;
-			BelviriaGameData.curLastLapTime = "00:40:00";
-			BelviriaResultController.fromMe = true;
-			BelviriaRootController.instance.ShowTransitionSceneLoading("BelviriaWorldMap", 1f);
-			game.Do("wait 3", "tap menuBack", "wait 1");
+			Game game = Play(WorldMap + "|key Escape|wait 3|tap MMBG|wait 1");
+			// A save that has reached map 7, the demo's last.
+			PlayerPrefs.SetInt("t78owouhqw", 7);
+			game.Do("tap Continue", "wait 4", "tap map7", "wait 1");
+			Assert.Equal(7, UnityEngine.Object.FindObjectsOfType<BelviriaMap>().Length);
+			ClearMap(game, 7);
 			Assert.Contains("Demo Version Finish", game.Log());
 			Assert.Equal(7, User.userLastMapLevel);
+			Assert.Equal(7, UnityEngine.Object.FindObjectsOfType<BelviriaMap>().Length);
 		}
 	}
 }
