@@ -158,10 +158,14 @@ namespace Belviria.Tests {
 		}
 
 		[Fact]
-		public void HowToPagesTurnAndCreditsGoBack() {
+		public void CreditsFromTheTitleAndHowToPagesTurnAndGoBack() {
 			if(Isolated.Outside(this)) return;
-			Game game = Play("wait 2|tap MMBG|wait 1|tap HowTo|wait 1");
-			Assert.Contains("howToCount: 1/4", game.Show());
+			Game game = Play("wait 2|tap MMBG|wait 1|tap Credits|wait 1");
+			Assert.Contains("creditsText: Credits", game.Show());
+			game.Do("tap NewGame", "wait 1", "tap creditsBack", "wait 1");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+			Assert.False(BelviriaCreditsController.IsInMe);
+			Assert.Contains("howToCount: 1/4", game.Do("tap HowTo", "wait 1").Show());
 			Assert.Contains("howToCount: 2/4", game.Do("tap howToNext", "wait 1").Show());
 			Assert.Contains("howToCount: 3/4", game.Do("drag howToBG -100 0", "wait 1").Show());
 			Assert.Contains("howToCount: 2/4", game.Do("tap howToPrev", "wait 1").Show());

@@ -293,9 +293,7 @@ namespace Belviria.Host {
 			UIPanel p = Panel("creditPanel", root, false);
 			BelviriaCreditsController cc = p.gameObject.AddComponent<BelviriaCreditsController>();
 			cc.rootPanel = p;
-			cc.creditsContainer = Go("creditsContainer", p.gameObject);
-			Label("creditsText", cc.creditsContainer, "Credits\nGame Design, Programming, Art, Music\nThank you for playing!");
-			cc.scrollHeight = 600f;
+			Label("creditsText", p.gameObject, "Credits\nGame Design, Programming, Art, Music\nThank you for playing!");
 			Button("creditsBack", p.gameObject, p.gameObject, "OnBack", "Back");
 			return p;
 		}

@@ -78,7 +78,7 @@ namespace Belviria.Host {
 			menu.continueButton = Button("Continue", menu.MMButton).AddComponent<UILabel>();
 			menu.howToButton = Button("HowTo", menu.MMButton).AddComponent<UILabel>();
 			menu.optionsButton = Button("Options", menu.MMButton).AddComponent<UILabel>();
-			menu.creditsButton = Go("Credits", menu.MMButton).AddComponent<UILabel>();
+			menu.creditsButton = Button("Credits", menu.MMButton, BelviriaCreditsController.core.gameObject, "Show").AddComponent<UILabel>();
 			Button("Leaderboard", menu.MMButton).AddComponent<UILabel>().text = "Leaderboard";
 			menu.shareBtn = Button("shareBtn", menu.gameObject);
 			Button("facebookBtn", menu.gameObject);
