@@ -1210,6 +1210,7 @@ public class BelviriaElena : BelviriaUnit {
 					if(curMana > MP) {
 						curMana = MP;
 					}
+					BelviriaGamePlay.instance.gameController.CheckSkillUsage();
 				}
 			}
 		}

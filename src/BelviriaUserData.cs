@@ -124,6 +124,7 @@ public class BelviriaUserData
 	{
 		elena.Level = 1;
 		elena.Exp = 0;
+		elena.ReInitNewAttributes();
 		userGold = 1000;
 		userDiamond = 0;
 		userCurrentSelectedStage = "map1";
@@ -671,6 +672,7 @@ public class BelviriaUserData
 				elena.Level = 20;
 				elena.Exp = 10000;
 			}
+			elena.ReInitNewAttributes();
 		}
 	}
 	

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 namespace Belviria.Tests {
-	// The rules the jobs rest on: skill values by level, equipment attribute strings, the
-	// encoder's round trip and the save kept across programs.
+	// The rules the jobs rest on: skill values by level, equipment attribute strings and the
+	// encoder's round trip.
 	public class RulesTest {
 		static TextAsset Data(string name) {
 			return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name + ".xml")));
@@ -53,29 +53,6 @@ namespace Belviria.Tests {
 			back.DecryptData(coded);
 			Assert.Equal(6 * 305, back.GetValue());
 			Assert.Equal(coded, back.GetEncryptedData());
-		}
-
-		[Fact]
-		public void SaveLastsIntoTheNextProgram() {
-			Environment.SetEnvironmentVariable("BELVIRIA_DATA_PATH", Play.NewSaveFolder());
-			Isolated.Run(typeof(RulesTest), nameof(SaveChangedValues));
-			Isolated.Run(typeof(RulesTest), nameof(LoadChangedValues));
-		}
-
-		static void SaveChangedValues() {
-			Play.Start(Environment.GetEnvironmentVariable("BELVIRIA_DATA_PATH")).Do("wait 0.5");
-			BelviriaUserData.core.ResetData();
-			BelviriaUserData.core.userGold = 1234;
-			BelviriaSkill.GetSkillData("healthPotion").count = 7;
-			BelviriaUserData.core.SaveData();
-		}
-
-		static void LoadChangedValues() {
-			Play.Start(Environment.GetEnvironmentVariable("BELVIRIA_DATA_PATH")).Do("wait 0.5");
-			BelviriaUserData.core.LoadData();
-			Assert.Equal(1234, BelviriaUserData.core.userGold);
-			Assert.Equal(7, BelviriaSkill.GetSkillData("healthPotion").count);
-			Assert.Equal("bowlingBash", BelviriaUserData.core.elena.gameSkill[0]);
 		}
 	}
 }

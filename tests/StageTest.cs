@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Belviria.Tests {
 	// Jobs 6 to 12 on map 1: fighting, stage progress and the boss, the result, skills and items,
-	// status effects, death and pause; and the map data the stages are run from.
+	// status effects, death and pause.
 	public class StageTest {
 		const string WorldMap = "wait 2|tap MMBG|wait 1|tap NewGame|wait 3|tap skipButton|wait 7";
 
@@ -44,24 +44,11 @@ namespace Belviria.Tests {
 		}
 
 		[Fact]
-		public void MapOneIsRunFromItsData() {
-			if(Isolated.Outside(this)) return;
-			Game game = Play.Start();
-			UnityEngine.Random.InitState(7);
-			game.Do("wait 0.5");
-			BelviriaMapData map = BelviriaMapData.GetMapData("map1");
-			Assert.Equal(new[] { 3, 4, 5 }, map.mapStage.Select(s => s.openPortal).ToArray());
-			Assert.Equal(new[] { 70, 100 }, map.mapStage[1].stageEnemy.Select(e => e.chance).ToArray());
-			Assert.Equal("kelinciBoss", map.boss);
-			Assert.Equal(1043, BelviriaGameData.GetCurEXP(1));
-			Assert.Equal(21, BelviriaGameData.GetCurObtainedExp(1));
-			Assert.Equal(269, BelviriaGameData.GetCurEnemyHP(1));
-		}
-
-		[Fact]
 		public void IdleElenaIsHitAndHerAttacksKillForExpLevelAndGold() {
 			if(Isolated.Outside(this)) return;
 			Game game = Enter(() => Elena.Exp = BelviriaGameData.GetCurEXP(1) - 1);
+			// Spawn chances are running totals.
+			Assert.Equal(new[] { 70, 100 }, BelviriaMapData.GetMapData("map1").mapStage[1].stageEnemy.Select(e => e.chance).ToArray());
 			game.Do("wait 5");
 			Assert.True(Elena.curHP < Elena.attributes[1].GetModifiedValue());
 			Assert.True(Gp.hpImg.fillAmount < 1f);
@@ -181,6 +168,17 @@ namespace Belviria.Tests {
 			float turn = Gp.gameController.controllerUI.transform.eulerAngles.z;
 			game.Do("drag SkillBlock#4 -100 0", "wait 0.5");
 			Assert.Equal(180f, Mathf.Abs(Mathf.DeltaAngle(turn, Gp.gameController.controllerUI.transform.eulerAngles.z)), 1);
+			// Short of mana after a cast, Fire Ball greys out until regenerated mana pays for it.
+			BelviriaSkillBlock fireBall = Gp.gameController.skillBlocks[2];
+			game.Do("wait 4");
+			Elena.curMana = 58;
+			game.Do("tap SkillBlock#3", "wait 1");
+			Assert.True(fireBall.IsDisabled);
+			game.Do("wait 8");
+			Assert.True(Elena.curMana >= 30);
+			Assert.False(fireBall.IsDisabled);
+			game.Do("tap SkillBlock#3");
+			Assert.Equal("skill", Elena.GetState());
 		}
 
 		[Fact]

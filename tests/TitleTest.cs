@@ -69,14 +69,22 @@ namespace Belviria.Tests {
 
 		static void FirstRun() {
 			Play(NewGame, Environment.GetEnvironmentVariable("BELVIRIA_DATA_PATH"));
+			BelviriaUserData user = BelviriaUserData.core;
+			user.userGold = 1234;
+			user.elena.Level = 15;
+			user.elena.Exp = 500;
+			BelviriaSkill.GetSkillData("healthPotion").count = 7;
+			user.SaveData();
 		}
 
 		static void SecondRun() {
 			Game game = Play("wait 2|tap MMBG|wait 1|tap Continue|wait 3|tap profileButton|wait 2", Environment.GetEnvironmentVariable("BELVIRIA_DATA_PATH"));
 			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
 			string profile = game.Show();
-			Assert.Contains("level: 1", profile);
-			Assert.Contains("Gold : 1.000", profile);
+			foreach(string line in new[] { "level: 15", "exp: 500/", "attack: 100", "critical: 29", "Gold : 1.234" })
+				Assert.Contains(line, profile);
+			Assert.Equal(7, BelviriaSkill.GetSkillData("healthPotion").count);
+			Assert.Equal("bowlingBash", BelviriaUserData.core.elena.gameSkill[0]);
 		}
 	
 		[Fact]
