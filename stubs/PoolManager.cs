@@ -1,7 +1,8 @@
 // Stand-in for the PoolManager plugin (PathologicalGames): pools by name; Spawn reuses a
 // despawned instance or clones the prefab under the pool and sends OnSpawned; Despawn sends
-// OnDespawned and deactivates, at once or after a delay.
+// OnDespawned and deactivates, at once or after a delay; a destroyed pool destroys its instances.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PathologicalGames {
@@ -70,7 +71,12 @@ namespace PathologicalGames {
 			if(string.IsNullOrEmpty(poolName)) poolName = SpawnPoolsDict.creating ?? gameObject.name.Replace("Pool", string.Empty);
 			PoolManager.Pools.Add(this);
 		}
-		void OnDestroy() { PoolManager.Pools.Remove(this); }
+		// As the library does, a destroyed pool destroys every instance it made.
+		void OnDestroy() {
+			PoolManager.Pools.Remove(this);
+			foreach(PrefabPool p in prefabPools.Values)
+				foreach(Transform t in p.spawned.Concat(p.despawned)) PlayerLoop.DestroyNow(t.gameObject);
+		}
 
 		public PrefabPool CreatePrefabPool(PrefabPool prefabPool) {
 			PrefabPool existing;

@@ -23,6 +23,11 @@ namespace Belviria.Tests {
 			return game.Do("tap map1", "wait 4", "tap howToBack", "wait 1");
 		}
 
+		/// <summary>The instances the "Game" pool has out.</summary>
+		static Transform[] Spawned() {
+			return PoolManager.Pools["Game"].prefabPools.Values.SelectMany(p => p.spawned).ToArray();
+		}
+
 		/// <summary>The joystick held toward the point while Elena runs there (at most the given distance).</summary>
 		static string Walk(Vector3 point, float most = 60f) {
 			Vector3 to = point - Elena.transform.position;
@@ -94,7 +99,10 @@ namespace Belviria.Tests {
 				Assert.Contains(row, result);
 			Assert.Equal(1000 + gold + bonus, BelviriaUserData.core.userGold);
 			Assert.Equal(1000 + gold + bonus, PlayerPrefs.GetInt("bwegr7qwer"));
+			Transform[] spawned = Spawned();
+			Assert.NotEmpty(spawned);
 			game.Do("tap resultOK", "wait 4", "tap menuBack", "wait 1");
+			Assert.DoesNotContain(spawned, t => t != null && t.gameObject.activeInHierarchy);
 			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
 			Assert.StartsWith("1-" + time + "_", PlayerPrefs.GetString("ma18eyuhqeo0"));
 			Assert.Equal(2, BelviriaUserData.core.userLastMapLevel);
@@ -222,8 +230,11 @@ namespace Belviria.Tests {
 			Assert.True(BelviriaGamePlay.gamePaused);
 			game.Do("tap ExitIcon", "wait 0.5");
 			Assert.Contains("dialogTitle: Exit Game", game.Show());
+			Transform[] spawned = Spawned();
+			Assert.NotEmpty(spawned);
 			game.Do("tap leftButton", "wait 4");
 			Assert.Equal("BelviriaWorldMap", Application.loadedLevelName);
+			Assert.DoesNotContain(spawned, t => t != null && t.gameObject.activeInHierarchy);
 			Assert.Equal(1000, BelviriaUserData.core.userGold);
 		}
 	}
