@@ -85,22 +85,75 @@ public class BelviriaResource : MonoBehaviour {
 		PlaySE(Resources.Load<AudioClip>(BelviriaGameData.Path_Sfx + "/" + id));
 	}
 
-	public void PlaySelectSound() { PlaySE(selectSound); }
-	public void PlayHoverSound() { PlaySE(hoverSound); }
-	public void PlayOKSound() { PlaySE(okSound); }
-	public void PlayCancelSound() { PlaySE(cancelSound); }
-	public void PlayBuyThings() { PlaySE(buyThingsSound); }
-	public void PlayResultList() { PlaySE(resultListSound); }
-	public void PlayStunSound() { PlaySE(stunSound); }
-	public void PlayShockedSound() { PlaySE(shockedSound); }
-	public void PlayBlindSound() { PlaySE(blindSound); }
-	public void PlayResurrectionSound() { PlaySE(resurrectionSound); }
-	public void PlayExplosionSound() { PlaySE(explosionSound); }
-	public void PlayThunderSound() { PlaySE(thunderSound); }
-	public void PlaySevenSword() { PlaySE(sevenSwordSound); }
-	public void PlaySevenSwordHit() { PlaySE(sevenSwordHitSound); }
-	public void PlayElenaSevenSword() { PlaySE(elenaSevenSwordSound); }
-	public void PlayHealSound() { PlaySE(healSound); }
-	public void PlayPortalIndicator() { PlaySE(portalIndicatorSound); }
-	public void PlayCasting() { PlaySE(castingSound); }
+	public void PlaySelectSound() {
+		PlaySE(selectSound);
+	}
+
+	public void PlayHoverSound() {
+		PlaySE(hoverSound);
+	}
+
+	public void PlayOKSound() {
+		PlaySE(okSound);
+	}
+
+	public void PlayCancelSound() {
+		PlaySE(cancelSound);
+	}
+
+	public void PlayBuyThings() {
+		PlaySE(buyThingsSound);
+	}
+
+	public void PlayResultList() {
+		PlaySE(resultListSound);
+	}
+
+	public void PlayStunSound() {
+		PlaySE(stunSound);
+	}
+
+	public void PlayShockedSound() {
+		PlaySE(shockedSound);
+	}
+
+	public void PlayBlindSound() {
+		PlaySE(blindSound);
+	}
+
+	public void PlayResurrectionSound() {
+		PlaySE(resurrectionSound);
+	}
+
+	public void PlayExplosionSound() {
+		PlaySE(explosionSound);
+	}
+
+	public void PlayThunderSound() {
+		PlaySE(thunderSound);
+	}
+
+	public void PlaySevenSword() {
+		PlaySE(sevenSwordSound);
+	}
+
+	public void PlaySevenSwordHit() {
+		PlaySE(sevenSwordHitSound);
+	}
+
+	public void PlayElenaSevenSword() {
+		PlaySE(elenaSevenSwordSound);
+	}
+
+	public void PlayHealSound() {
+		PlaySE(healSound);
+	}
+
+	public void PlayPortalIndicator() {
+		PlaySE(portalIndicatorSound);
+	}
+
+	public void PlayCasting() {
+		PlaySE(castingSound);
+	}
 }

@@ -39,11 +39,11 @@ namespace DG.Tweening {
 		internal TweenCallback onComplete;
 		internal Action begin;
 		internal Action<float> apply;
-		bool begun, killed;
+		bool begun;
 
 		/// <summary>Moves the tween on by dt; false once it has ended.</summary>
 		internal bool Advance(float dt) {
-			if(killed || target == null) return false;
+			if(target == null) return false;
 			if(delay > 0) {
 				delay -= dt;
 				if(delay > 0) return true;
@@ -57,11 +57,6 @@ namespace DG.Tweening {
 			if(t < 1f) return true;
 			if(onComplete != null) onComplete();
 			return false;
-		}
-
-		public void Kill(bool complete = false) {
-			if(complete && !killed) { if(!begun) begin(); apply(1f); if(onComplete != null) onComplete(); }
-			killed = true;
 		}
 
 		internal static float Evaluate(Ease e, float t) {

@@ -10,7 +10,6 @@ public class BillingPurchase {
 
 public class BillingResult {
 	public bool isSuccess;
-	public string message;
 	public BillingPurchase purchase;
 }
 
@@ -24,11 +23,11 @@ public class BelviriaServiceBilling {
 	public virtual void Purchase(string sku, Action<BillingResult> onPurchase, Action<BillingResult> onConsume) {
 		Debug.Log("[billing] purchase " + sku + ": not paid");
 		AndroidMessage.Create("Store", "Payment not completed: nothing was charged.");
-		if(onPurchase != null) onPurchase(new BillingResult { isSuccess = false, message = "Payment not completed", purchase = new BillingPurchase { SKU = sku } });
+		if(onPurchase != null) onPurchase(new BillingResult { isSuccess = false, purchase = new BillingPurchase { SKU = sku } });
 	}
 	public virtual void Consume(string sku, Action<BillingResult> onConsume) {
 		Debug.Log("[billing] consume " + sku + ": nothing owned");
-		if(onConsume != null) onConsume(new BillingResult { isSuccess = false, message = "Item not owned", purchase = new BillingPurchase { SKU = sku } });
+		if(onConsume != null) onConsume(new BillingResult { isSuccess = false, purchase = new BillingPurchase { SKU = sku } });
 	}
 }
 

@@ -198,9 +198,6 @@ namespace UnityEngine {
 	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
-		public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
 	}
 
 	public struct Bounds {
@@ -214,16 +211,13 @@ namespace UnityEngine {
 		public bool Intersects(Bounds b) {
 			return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		}
-		public bool Contains(Vector3 p) {
-			return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-		}
 	}
 
 	public static class Random {
 		static System.Random rng = new System.Random();
 		/// <summary>Seeds the generator (the host and tests use it for repeatable runs).</summary>
 		public static void InitState(int seed) { rng = new System.Random(seed); }
-		/// <summary>Integers: min inclusive, max exclusive (min when max is not above it).</summary>
+		/// <summary>Integers from min (inclusive) to max (exclusive); min when they are equal, and above max up to min when max is below it.</summary>
 		public static int Range(int min, int max) { return max == min ? min : max > min ? rng.Next(min, max) : rng.Next(max + 1, min + 1); }
 		/// <summary>Floats: both ends inclusive.</summary>
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

@@ -85,7 +85,6 @@ namespace UnityEngine {
 		public GameObject(string name, params Type[] types) : this(name) {
 			foreach(Type t in types) AddComponent(t);
 		}
-		internal GameObject(string name, bool asAsset) : this(name) { }
 
 		public Transform transform { get { return tf; } }
 		public GameObject gameObject { get { return this; } }
@@ -201,7 +200,7 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1); }
+		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
 

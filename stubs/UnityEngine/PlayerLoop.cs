@@ -15,7 +15,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
-		class InvokeEntry { public MonoBehaviour target; public string method; public float time; public float repeat; }
+		class InvokeEntry { public MonoBehaviour target; public string method; public float time; }
 		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
 		internal static int buildingAssets;
@@ -194,8 +194,8 @@ namespace UnityEngine {
 		}
 
 		// ---- invoke ----
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) {
-			invokes.Add(new InvokeEntry { target = mb, method = method, time = Time.time + time, repeat = repeat });
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time) {
+			invokes.Add(new InvokeEntry { target = mb, method = method, time = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour mb, string method) {
 			invokes.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
@@ -256,8 +256,8 @@ namespace UnityEngine {
 		static void RunInvokes() {
 			foreach(InvokeEntry e in invokes.ToArray()) {
 				if(!invokes.Contains(e) || e.time > Time.time + 1e-4f) continue;
-				if(e.target.destroyed) { invokes.Remove(e); continue; }
-				if(e.repeat > 0) e.time += e.repeat; else invokes.Remove(e);
+				invokes.Remove(e);
+				if(e.target.destroyed) continue;
 				MethodInfo m = FindMessage(e.target.GetType(), e.method);
 				if(m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
 				else Call(m, e.target, m.GetParameters().Length == 0 ? null : new object[1]);
