@@ -118,7 +118,7 @@ public class BelviriaAIMgr : MonoBehaviour
 					if(rand <= curBehaviour.incrementChances[j]) {
 						int idx = j*curBehaviour.distCount+i;
 						
-						if(idx != -1) {
+						if(curBehaviour.stateIds[idx] != -1) {
 							SetState(curBehaviour.stateIds[idx]);
 						}
 						else {
@@ -126,7 +126,7 @@ public class BelviriaAIMgr : MonoBehaviour
 							UseSkill(curBehaviour.states[idx].Substring(2));
 						}
 						
-						return states[curBehaviour.stateIds[idx]];
+						return curState;
 					}
 				}
 				
@@ -151,7 +151,7 @@ public class BelviriaAIMgr : MonoBehaviour
 			for(int i=0,length=BelviriaResource.instance.allSkills.Count;i<length;i++) {
 				BelviriaSkill skill = BelviriaResource.instance.allSkills[i];
 		
-				if(skill.name == this.name) {
+				if(skill.name == skillID) {
 					skill.rootTransform = skill.transform;
 					unit.UseSkill(skill);
 					break;
@@ -186,7 +186,7 @@ public class BelviriaAIMgr : MonoBehaviour
 			Debug.LogError("State " + id + " is not Registered!!");
 		}
 		
-		if(curState.enterFc != null)
+		else if(curState.enterFc != null)
 			curState.enterFc();
 
 		return curState;
@@ -209,7 +209,7 @@ public class BelviriaAIMgr : MonoBehaviour
 		s.enterFc = enter;
 		s.updateFc = update;
 		s.exitFc = exit;
-		s.Init(id);
+		s.Init(id, customName);
 		states[id] = s;
 	
 		// You have to register idle state first

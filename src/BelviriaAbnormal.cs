@@ -324,8 +324,8 @@ public class BelviriaAbnormal {
 
 		if(anim != null && animTransform != null)
 		{
-			// Follows the target's transform each frame, keeping the same offsets used at spawn.
-			Vector3 p = target.transform.position;
+			// Follows the target each frame (a stun its collider target), keeping the offsets used at spawn.
+			Vector3 p = aType == STUNNED ? target.colTarget.position : target.transform.position;
 			p.z -= 0.5f;
 			if(aType == STUNNED) {
 				p.y += 3;

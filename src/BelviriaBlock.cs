@@ -19,7 +19,7 @@ public class BelviriaBlock : BelviriaMonoBehaviour {
 
   public void RemoveItem() {
     if (item != null) {
-      GameObject.Destroy(item);
+      GameObject.Destroy(item.gameObject);
       item = null;
     }
   }
@@ -37,7 +37,7 @@ public class BelviriaBlock : BelviriaMonoBehaviour {
   {
     if (item != null)
     {
-      GameObject.Destroy(item);
+      GameObject.Destroy(item.gameObject);
     }
     
     if (_item.block != null)

@@ -9,6 +9,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 
 
@@ -418,7 +419,7 @@ public class BelviriaChatStory : MonoBehaviour {
       }
       
       chatName.text = curChatName;
-      chatText.text = curChatText[curChatIndex].ToString();
+      chatText.text = curChatText[0].ToString();
       
       curChatIndex = 1;
       speedElapsed = TEXT_DELAY;
@@ -431,7 +432,7 @@ public class BelviriaChatStory : MonoBehaviour {
       string sprite = storyData[curNode].Attribute("sprite").Value;
       string xPos   = storyData[curNode].Attribute("xPos").Value;
       string yPos   = storyData[curNode].Attribute("yPos").Value;
-      float timer   = float.Parse(storyData[curNode].Attribute("time").Value);
+      float timer   = float.Parse(storyData[curNode].Attribute("time").Value, CultureInfo.InvariantCulture);
       string text   = storyData[curNode].Attribute("text").Value;
       string textX  = storyData[curNode].Attribute("textX").Value;
       string textY  = storyData[curNode].Attribute("textY").Value;
@@ -456,7 +457,7 @@ public class BelviriaChatStory : MonoBehaviour {
     else if (curNodeName == BGM)
     {
       string id = storyData[curNode].Attribute("id").Value;
-      float volume = float.Parse(storyData[curNode].Attribute("volume").Value);
+      float volume = float.Parse(storyData[curNode].Attribute("volume").Value, CultureInfo.InvariantCulture);
       
       if (id != string.Empty)
       {
@@ -471,7 +472,7 @@ public class BelviriaChatStory : MonoBehaviour {
       Debug.Log("Story Delaying !!");
       isDelaying = true;
       delayElapsed = 0;
-      delayTime = float.Parse(storyData[curNode].Attribute("time").Value);
+      delayTime = float.Parse(storyData[curNode].Attribute("time").Value, CultureInfo.InvariantCulture);
       BelviriaPrologueController.core.skipButton.SetActive(false);
     }
   }
@@ -496,7 +497,7 @@ public class BelviriaChatStory : MonoBehaviour {
   {
     chatStoryGO.SetActive(true);
     
-    if (chatSprite != null)
+    if (chatSprite != null && curChatSprite != string.Empty)
     {
       chatSprite.gameObject.SetActive(true);
     }

@@ -46,7 +46,7 @@ public class BelviriaDialogController : BelviriaMonoBehaviour
 	public void HideOverlay()
 	{
 		showOverlay = false;
-		NGUITools.SetActive(overlay, true);
+		NGUITools.SetActive(overlay, false);
 	}
 	
 	public void ShowOverlay()
@@ -57,7 +57,7 @@ public class BelviriaDialogController : BelviriaMonoBehaviour
 		}
 		
 		showOverlay = true;
-		NGUITools.SetActive(overlay, false);
+		NGUITools.SetActive(overlay, true);
 	}
 	
 	public void AddDialog(int _dialogType, string title, string text, int buttonMode = 0, Action leftCallback = null, Action rightCallback = null, 

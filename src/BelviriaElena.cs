@@ -311,14 +311,14 @@ public class BelviriaElena : BelviriaUnit {
 	}
 	
 	/// <summary>
-	/// Parses the XML and walks the document's top-level child nodes. Each node needs id, name,
+	/// Parses the XML and walks the child nodes of its root element. Each node needs id, name,
 	/// desc and type attributes; the skill object comes from BelviriaResource by id, is filled in and
 	/// appended, so a repeated id is added twice.
 	/// </summary>
 	public override void LoadSkill(TextAsset skillXMLData) {
 		XmlDocument xDoc = new XmlDocument();
 		xDoc.LoadXml(skillXMLData.text);
-		XmlNodeList nodes = xDoc.ChildNodes;
+		XmlNodeList nodes = xDoc.DocumentElement.ChildNodes;
 		
 		foreach(XmlNode nd in nodes) {
 			string skillId = nd.Attributes["id"].Value;

@@ -227,7 +227,7 @@ public class BelviriaGameController : MonoBehaviour {
 				}
 			}
 
-			if(controllerMode == DEVICE){
+			if(controllerMode == KEYBOARD){
 
 				if(Input.GetKeyDown(KeyCode.W)){
 					keyCode[KEY_W] = true;

@@ -81,6 +81,7 @@ public class BelviriaKalajengkingBoss : BelviriaEnemy {
             isHiding = true;
         } else if (arg1.CurrentClip.name == "show") {
             executeSkill = true;
+            startHideAttack = false;
             sprite.Play(IDLE);
 			if(shadowGO != null) shadowGO.SetActive(true);
         }
@@ -115,6 +116,7 @@ public class BelviriaKalajengkingBoss : BelviriaEnemy {
     }
 
     protected void Show() {
+        isHiding = false;
         transform.position = targetUnit.transform.position;
         sprite.Play("show");
         startHideAttack = true;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 public class BelviriaMapData {
@@ -34,7 +35,7 @@ public class BelviriaMapData {
 			map.id = el.Attribute ("id").Value;
 			map.mapName = el.Attribute ("name").Value;
 			string[] vals = el.Attribute ("pos").Value.Split (',');
-			map.pos = new Vector2 (float.Parse (vals[0]), float.Parse (vals[1]));
+			map.pos = new Vector2 (float.Parse (vals[0], CultureInfo.InvariantCulture), float.Parse (vals[1], CultureInfo.InvariantCulture));
 			map.mode = el.Attribute ("mode").Value;
 			map.goldRatio = int.Parse (el.Attribute ("goldRatio").Value);
 			map.boss = el.Attribute ("boss").Value;

@@ -35,7 +35,7 @@ public class BelviriaPumpkinBullet : BelviriaBullet {
 		base.Update ();
 		
 		if(curState == HAND_MISSILE){
-			base.Update();
+		
 		}
 		else if(curState == HAND_LAUNCH){
 		

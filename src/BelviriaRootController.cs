@@ -108,16 +108,14 @@ public class BelviriaRootController : BelviriaMonoBehaviour {
 				backButtonPressElapsed = 0;
 		}
 
-		// While back is disabled or debounced, Escape is only logged, and the rest of Update,
-		// including the delayed transition timer, is skipped for that frame.
+		// While back is disabled or debounced, Escape is only logged; the delayed transition timer
+		// below runs either way.
 		if(!BelviriaGameData.enableBackButton || backButtonPressElapsed != 0) {
 			if (Input.GetKeyUp(KeyCode.Escape)) {
 				Debug.Log("Escape Key Disabled!");
 			}
-			return;
 		}
-		
-		if (Input.GetKeyUp(KeyCode.Escape)) {
+		else if (Input.GetKeyUp(KeyCode.Escape)) {
 			// allowExit starts true and each check that blocks or consumes the key clears it.
 			// Earlier checks take precedence, so at most one screen acts on a press.
 			bool allowExit = true;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class BelviriaSkillData {
 	public int Level;
@@ -52,14 +53,14 @@ public class BelviriaSkillData {
 		string[] splitCD = _cd.Split(':');
 		
 		for (int i = 1; i <= 3; i++) {
-			coolDown[i] = float.Parse(splitCD[i-1]);
+			coolDown[i] = float.Parse(splitCD[i-1], CultureInfo.InvariantCulture);
 		}
 	}
 	public void SetCastTime(string _ct) {
 		string[] splitCT = _ct.Split(':');
 		
 		for (int i = 1; i <= 3; i++) {
-			castTime[i] = float.Parse(splitCT[i-1]);
+			castTime[i] = float.Parse(splitCT[i-1], CultureInfo.InvariantCulture);
 		}
 	}
 	

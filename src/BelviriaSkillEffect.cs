@@ -22,7 +22,7 @@ public class BelviriaSkillEffect : MonoBehaviour {
 
 	void Start () {
 		NGUITools.SetActive(blindEffect.gameObject, false);
-		NGUITools.SetActive(blindEffect.gameObject, false);
+		NGUITools.SetActive(flashEffect.gameObject, false);
 		IsBlindShowing = false;
 		IsFlashShowing = false;
 		core = this;

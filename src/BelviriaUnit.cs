@@ -995,7 +995,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			if(skillData != null) {
 				if(skillData.id == N_Skills.Skill.bowlingBash.ToString()) {
 					int rand = UnityEngine.Random.Range(0,100);
-					if(rand <= skillData.chance) {
+					if(rand < skillData.chance) {
 						BelviriaAbnormal stunedAbnormal = new BelviriaAbnormal();
 						
 						if(skillData != null) {
@@ -1156,9 +1156,9 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		
 		bool isLevelFinal = false;
 		int tmplevel = 10;
-		if(Level == MOVE_STEP + tmplevel) isLevelFinal = true;
 				
 		do {
+			if(Level == MOVE_STEP + tmplevel) isLevelFinal = true;
 			if(Exp >= BelviriaGameData.GetCurEXP(Level)) {
 				if(!isLevelFinal) {
 					Exp -= BelviriaGameData.GetCurEXP(Level);

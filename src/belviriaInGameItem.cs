@@ -23,7 +23,7 @@ public class BelviriaInGameItem : MonoBehaviour
                 if (animationElapsed < animationDelay)
                 {
                     animationElapsed += Time.deltaTime;
-                    float percentage = curve.Evaluate(animationElapsed / animationDelay);
+                    float percentage = curve != null ? curve.Evaluate(animationElapsed / animationDelay) : animationElapsed / animationDelay;
                     updatePos.x = startPos.x + (endPos.x - startPos.x) * percentage;
                     updatePos.y = startPos.y + (endPos.y - startPos.y) * percentage;
                     transform.localPosition = updatePos;

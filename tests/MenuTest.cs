@@ -181,7 +181,8 @@ namespace Belviria.Tests {
 			if(Isolated.Outside(this)) return;
 			Game game = Play(WorldMap);
 			PlayerPrefs.DeleteKey("bwegr7qwer");
-			game.Do("key Escape", "wait 3");
+			// The title loads after its 1 s delay, which the back key's debounce does not hold up.
+			game.Do("key Escape", "wait 1.1");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 			Assert.Equal(1000, PlayerPrefs.GetInt("bwegr7qwer"));
 			game.Do("wait 1", "key Escape", "wait 1");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,8 @@ namespace Belviria.Tests {
 		[Fact]
 		public void SkillValuesFollowItsLevel() {
 			if(Isolated.Outside(this)) return;
+			// A device whose culture writes a decimal comma reads the data's decimal points alike.
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			BelviriaSkill.Init(Data("gameSkillXML"));
 			BelviriaSkillData fireBall = BelviriaSkill.GetSkillData("fireBall");
 			fireBall.Level = 0;
@@ -25,6 +28,7 @@ namespace Belviria.Tests {
 			Assert.Equal(0.6f, fireBall.GetCastTime());
 			Assert.Equal(3f, fireBall.GetCoolDown());
 			Assert.Equal(50, BelviriaSkill.GetSkillData("healthPotion").price);
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		}
 
 		[Fact]

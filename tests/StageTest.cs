@@ -70,6 +70,9 @@ namespace Belviria.Tests {
 			float x = Elena.transform.position.x;
 			game.Do("drag controllerSC 120 0 1");
 			Assert.True(Elena.transform.position.x > x + 10);
+			// The keyboard's keys mean nothing to the touch controller.
+			game.Do("key W 0.5");
+			Assert.DoesNotContain("Exception", game.Log());
 		}
 
 		[Fact]
@@ -211,6 +214,17 @@ namespace Belviria.Tests {
 			game.Do("wait 1.5", "drag controllerSC 120 0 0.5", "tap controllerAttack");
 			Assert.Equal(x, Elena.transform.position.x);
 			Assert.Equal(BelviriaAbnormal.FREEZE, Elena.abnormalStatus.aType);
+			// Thawed, she is stunned by a pumpkin's hand, which flies at its own speed.
+			game.Do("wait 5");
+			BelviriaPumpkinBullet hand = PoolManager.Pools["Game"].Spawn(((BelviriaPumpkin)BelviriaGameResource.instance.GetEnemy("pumpkin")).missile.transform).GetComponent<BelviriaPumpkinBullet>();
+			hand.transform.position = Elena.colTarget.position + new Vector3(12, 0, 0);
+			hand.InitBullet(-10, 5, 10, enemy, Elena);
+			game.Do("wait 0.6");
+			Assert.Equal(Elena.colTarget.position.x + 7, hand.transform.position.x, 1);
+			game.Do("wait 1");
+			Assert.Equal(BelviriaAbnormal.STUNNED, Elena.abnormalStatus.aType);
+			Transform stun = Spawned().First(t => t.name.StartsWith("E_Stun"));
+			Assert.Equal(Elena.colTarget.position.y + 3, stun.position.y, 2);
 		}
 
 		[Fact]

@@ -86,7 +86,6 @@ namespace Belviria.Host {
 			gc.controllerUI = Go("controllerUI", gc.rootController, 330, -200);
 			gc.skillBlock = skillBlock;
 			gc.skillAnimCurve = Curve();
-			gc.keyCode = new bool[333];
 
 			BelviriaSkillEffect fx = Go("skillEffect", hud).AddComponent<BelviriaSkillEffect>();
 			fx.rootPanel = fx.gameObject.AddComponent<UIPanel>();

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 using N_Skills;
 using PathologicalGames;
@@ -33,12 +34,12 @@ public class BelviriaSkill : BelviriaEntity {
 			skilldata.type = node.Attribute("type").Value;
 			skilldata.MaxLevel = int.Parse(node.Attribute("maxLevel").Value);
 			skilldata.initialValue = int.Parse(node.Attribute("initialValue").Value);
-			skilldata.upgradeRatio = float.Parse(node.Attribute("upgradeRatio").Value);
+			skilldata.upgradeRatio = float.Parse(node.Attribute("upgradeRatio").Value, CultureInfo.InvariantCulture);
 			skilldata.SetCastTime(node.Attribute("castTime").Value);
 
 			skilldata.SetCoolDown(node.Attribute("coolDown").Value);
 			skilldata.effect = node.Attribute("effect").Value;
-			skilldata.effectDuration = float.Parse(node.Attribute("effectDuration").Value);
+			skilldata.effectDuration = float.Parse(node.Attribute("effectDuration").Value, CultureInfo.InvariantCulture);
 			skilldata.reqLevel = int.Parse(node.Attribute("reqLevel").Value);
 			skilldata.attributeDesc = node.Attribute("aDesc").Value;
 
