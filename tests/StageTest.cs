@@ -193,7 +193,7 @@ namespace Belviria.Tests {
 		}
 
 		[Fact]
-		public void FrostVortexFreezesAnEnemyAndAFreezeBulletFreezesElena() {
+		public void FrostVortexFreezesAnEnemyAFreezeBulletFreezesElenaAndAPumpkinHandStunsHer() {
 			if(Isolated.Outside(this)) return;
 			Game game = Enter(() => {
 				BelviriaSkill.GetSkillData("frostVortex").Level = 1;
