@@ -349,8 +349,7 @@ public class BelviriaMenuController : MonoBehaviour
 						if (evt.Selection.name == "SkillBlock") {
 								gameController.skillFingerIndex = evt.Finger.Index;
 				
-								BelviriaSkillBlock cBlock = evt.Selection.gameObject.GetComponent<BelviriaSkillBlock> ();
-								curTouchSKill = cBlock;
+								curTouchSKill = evt.Selection.gameObject.GetComponent<BelviriaSkillBlock> ();
 								lastRevolverPos = evt.Position;
 								touchSkillElapsed = 0f;
 						}

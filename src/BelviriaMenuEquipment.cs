@@ -38,16 +38,14 @@ public class BelviriaMenuEquipment : BelviriaMenu
 		
 				core = this;
 		
-				BelviriaMenuController hController = BelviriaMenuController.core;
-		
-				curve = hController.inGameItemAnimationCurve;
+				curve = BelviriaMenuController.core.inGameItemAnimationCurve;
 
-				BelviriaElena howard = BelviriaUserData.core.elena;
+				BelviriaElena elena = BelviriaUserData.core.elena;
 		
 				int max = eqSlot.Length;
 		
 				for (int i = 0; i < max; i++) {
-						eqSlot [i].SetEquipment (howard.equipment [i]);
+						eqSlot [i].SetEquipment (elena.equipment [i]);
 						eqSlot [i].eqMenuController = this;
 				}
 		}

@@ -46,11 +46,11 @@ public class BelviriaMenuProfile : BelviriaMenu
 						this.exp.text = data.Exp + "/" + BelviriaGameData.GetCurEXP (level);
 						this.title.text = hTitle.GetTitle (level);
 			
-						attack.text = data.attributes [0].GetModifiedValue ().ToString ();
-						critical.text = data.attributes [4].GetModifiedValue ().ToString ();
-						hp.text = data.attributes [1].GetModifiedValue ().ToString ();
-						mana.text = data.attributes [2].GetModifiedValue ().ToString ();
-						defense.text = data.attributes [3].GetModifiedValue ().ToString ();
+						attack.text = data.attributes [BelviriaAttribute.ATK].GetModifiedValue ().ToString ();
+						critical.text = data.attributes [BelviriaAttribute.CRIT].GetModifiedValue ().ToString ();
+						hp.text = data.attributes [BelviriaAttribute.HP].GetModifiedValue ().ToString ();
+						mana.text = data.attributes [BelviriaAttribute.MP].GetModifiedValue ().ToString ();
+						defense.text = data.attributes [BelviriaAttribute.DEF].GetModifiedValue ().ToString ();
 			
 				}
 		}
