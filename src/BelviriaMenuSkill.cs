@@ -265,22 +265,22 @@ public class BelviriaMenuSkill : BelviriaMenu
 		if(gameController != null)
 		{
 			int cnt = gameController.skillBlocks.Count;
-			string t = string.Empty;
+			string savedSkills = string.Empty;
 			for(int i = 0;  i < cnt; i++)
 			{
 				BelviriaSkillBlock block = gameController.skillBlocks[i];
 				if(block.skillData != null)
 				{
 					BelviriaUserData.core.elena.gameSkill[i] = block.skillData.id;
-					t += block.skillData.id+",";
+					savedSkills += block.skillData.id+",";
 				}
 				else
 				{
 					BelviriaUserData.core.elena.gameSkill[i] = "empty";
-					t += "empty,";
+					savedSkills += "empty,";
 				}
 			}
-			t = t.Substring(0, t.Length-1);
+			savedSkills = savedSkills.Substring(0, savedSkills.Length-1);
 			BelviriaUserData.core.SaveGameSkillData();
 		}
 	}
@@ -303,13 +303,13 @@ public class BelviriaMenuSkill : BelviriaMenu
 			
 			for(int i =0; i < cnt; i++)
 			{
-				BelviriaSkillBlock b = gameController.skillBlocks[i];
-				if(b.skillData != null)
+				BelviriaSkillBlock slotBlock = gameController.skillBlocks[i];
+				if(slotBlock.skillData != null)
 				{
-					if(b.skillData.id == currentSelectedSkillData.id)
+					if(slotBlock.skillData.id == currentSelectedSkillData.id)
 					{
 						found = true;
-						b.RemoveSkill();
+						slotBlock.RemoveSkill();
 						break;
 					}
 				}
@@ -351,7 +351,7 @@ public class BelviriaMenuSkill : BelviriaMenu
 
 	public virtual void SkillTriggered(BelviriaSkillData skill, BelviriaInGameSkill skillCont)
 	{
-		if(BelviriaMenuController.core.currentIndex == 5)
+		if(BelviriaMenuController.core.currentIndex == BelviriaMenuController.SHOP)
 			return;
 		if(curSelectedSkill != null)
 			curSelectedSkill.Deselected();

@@ -30,11 +30,11 @@ public class BelviriaInGameIcon : BelviriaInGameItem
         label.color = disableLabel;
         label.fontSize = disSize;
 
-        GameObject obj = new GameObject("iconEffect");
-        obj.AddComponent<UISprite>();
-        obj.layer = 14;
-        obj.transform.parent = transform;
-        effect = obj.GetComponent<UISprite>();
+        GameObject effectObject = new GameObject("iconEffect");
+        effectObject.AddComponent<UISprite>();
+        effectObject.layer = 14;
+        effectObject.transform.parent = transform;
+        effect = effectObject.GetComponent<UISprite>();
         effect.atlas = icon.atlas;
         effect.spriteName = icon.spriteName;
         effect.depth = icon.depth + 1;

@@ -38,7 +38,7 @@ public class BelviriaInGameShop : BelviriaMenuSkill
 
     public override void SkillTriggered(BelviriaSkillData skill, BelviriaInGameSkill skillCont)
     {
-        if (BelviriaMenuController.core.currentIndex == 2)
+        if (BelviriaMenuController.core.currentIndex == BelviriaMenuController.SKILL)
         {
             base.SkillTriggered(skill, skillCont);
             return;

@@ -86,7 +86,7 @@ public class BelviriaInGameSkill : BelviriaInGameItem
 
         if (skillData.type != "Item")
         {
-            string payload = string.Empty;
+            string levelText = string.Empty;
 
             if (skillData.Level == 0)
             {
@@ -94,11 +94,11 @@ public class BelviriaInGameSkill : BelviriaInGameItem
                 skillName.color = new Color32(156, 156, 156, 255);
                 if (BelviriaUserData.core.elena.Level < skillData.reqLevel)
                 {
-                    payload = "[FF0000]Required Level " + skillData.reqLevel + "[-]";
+                    levelText = "[FF0000]Required Level " + skillData.reqLevel + "[-]";
                 }
                 else
                 {
-                    payload = "[FFFF00]Required Level " + skillData.reqLevel + "[-]";
+                    levelText = "[FFFF00]Required Level " + skillData.reqLevel + "[-]";
                 }
                 if (skillData.reqLevel < 15 || BelviriaUserData.core.AlreadyBuyIAP())
                 {
@@ -111,12 +111,12 @@ public class BelviriaInGameSkill : BelviriaInGameItem
             }
             else
             {
-                payload = "Level (" + skillData.Level + "/" + skillData.MaxLevel + ")";
+                levelText = "Level (" + skillData.Level + "/" + skillData.MaxLevel + ")";
                 skillDesc.color = Color.green;
                 skillName.color = Color.white;
                 Unlocked();
             }
-            shortDesc = payload;
+            shortDesc = levelText;
         }
         else
         {
