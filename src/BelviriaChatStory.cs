@@ -117,47 +117,47 @@ public class BelviriaChatStory : MonoBehaviour {
           {
             speedElapsed = TEXT_DELAY;
             
-            string txt = string.Empty;
-            string curK = curChatText[curChatIndex].ToString();
-            string curN = string.Empty;
+            string typedText = string.Empty;
+            string curChar = curChatText[curChatIndex].ToString();
+            string nextChar = string.Empty;
             
             if (curChatIndex < curChatLength-1)
-              curN = curChatText[curChatIndex+1].ToString();
+              nextChar = curChatText[curChatIndex+1].ToString();
             
-            int idx = 0;
+            int tagLength = 0;
             
             // A '[' starts an NGUI markup tag, which is added whole so it never shows half-typed.
             // '[-]' takes 3 characters and a colour tag such as '[ff0000]' takes 8, so the line
             // must contain complete tags of those lengths.
-            if (curK == "[")
+            if (curChar == "[")
             {
-              if (curN == "-")
+              if (nextChar == "-")
               {
-                idx = 3;
-                for (int i=0; i<idx; i++)
+                tagLength = 3;
+                for (int i=0; i<tagLength; i++)
                 {
-                  txt += curChatText[curChatIndex+i].ToString();
+                  typedText += curChatText[curChatIndex+i].ToString();
                 }
               }
               else
               {
-                idx = 8;
-                for (int i=0; i<idx; i++)
+                tagLength = 8;
+                for (int i=0; i<tagLength; i++)
                 {
-                  txt += curChatText[curChatIndex+i].ToString();
+                  typedText += curChatText[curChatIndex+i].ToString();
                 }
               }
               
               // Moves to the tag's last character, and the increment below then lands just after
               // it.
-              curChatIndex+=idx-1;
+              curChatIndex+=tagLength-1;
             }
             else
             {
-              txt = curK;
+              typedText = curChar;
             }
             
-            chatText.text+= txt;
+            chatText.text+= typedText;
             
             curChatIndex++;
             
@@ -208,9 +208,9 @@ public class BelviriaChatStory : MonoBehaviour {
     BelviriaCutscene.core.ForceEnd();
   }
 	
-  public void SetFinishCallback(System.Action _cb)
+  public void SetFinishCallback(System.Action callback)
   {
-    this.finishCallback = _cb;
+    this.finishCallback = callback;
   }
 
   public static void InitStoryChatData(TextAsset data)
@@ -444,8 +444,8 @@ public class BelviriaChatStory : MonoBehaviour {
       // sprite attribute, so it needs one.
       if (curNode < (maxNode-1))
       {
-        string sn = storyData[curNode+1].Attribute("sprite").Value;
-        if (sprite == sn) isIdle = true;
+        string nextSprite = storyData[curNode+1].Attribute("sprite").Value;
+        if (sprite == nextSprite) isIdle = true;
       }
       
       if (BelviriaCutscene.core != null)
