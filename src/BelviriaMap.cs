@@ -112,8 +112,8 @@ public class BelviriaMap : MonoBehaviour {
 
 	 
 	void GenerateDot (int index, bool animate = true) {
-		GameObject obj = GameObject.Instantiate (BelviriaWorldMap.core.worldMapDot.gameObject) as GameObject;
-		  BelviriaWorldMapDot dot = obj.GetComponent<BelviriaWorldMapDot>();
+		GameObject dotObject = GameObject.Instantiate (BelviriaWorldMap.core.worldMapDot.gameObject) as GameObject;
+		  BelviriaWorldMapDot dot = dotObject.GetComponent<BelviriaWorldMapDot>();
 		
 		Vector3 pos = transform.position;
 		distXToNextMap = NextMap.transform.position.x - transform.position.x;
@@ -162,13 +162,13 @@ public class BelviriaMap : MonoBehaviour {
 	}
 	
 	void DotAnimateFinish () {
-		GameObject obj = Instantiate (BelviriaResource.instance.E_WorldMapParticle) as GameObject;
-		obj.transform.parent = NextMap.transform;
+		GameObject particle = Instantiate (BelviriaResource.instance.E_WorldMapParticle) as GameObject;
+		particle.transform.parent = NextMap.transform;
 		
 		Vector3 pos = NextMap.transform.position;
 		pos.z = -9f;
 		
-		obj.transform.position = pos;
+		particle.transform.position = pos;
 		NextMap.gameObject.SetActive(true);
 		
 		if (BelviriaWorldMap.core != null) {

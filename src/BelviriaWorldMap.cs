@@ -180,7 +180,7 @@ public class BelviriaWorldMap : BelviriaMonoBehaviour {
 			
 						Debug.Log("Cur Map Level : " + BelviriaGameData.curMapLevel);
 						//Open Next Map
-						if(BelviriaGameData.curMapLevel == BelviriaUserData.core.userLastMapLevel && BelviriaGameData.curMapLevel != 16 && finMap != null) {
+						if(BelviriaGameData.curMapLevel == BelviriaUserData.core.userLastMapLevel && BelviriaGameData.curMapLevel != BelviriaGameData.MAX_STAGE && finMap != null) {
 								if(!BelviriaGameData.demoVersion || BelviriaUserData.core.userLastMapLevel <= BelviriaGameData.demoLastStage ){
 										Debug.Log("Open Next Map !!");
 					
@@ -412,14 +412,14 @@ public class BelviriaWorldMap : BelviriaMonoBehaviour {
 				if(pos.x >= this.curMapWidth)
 						pos.x = this.curMapWidth;
 		
-				if(pos.x <= (900 - this.curMapWidth) )
-						pos.x = (900 - this.curMapWidth);
+				if(pos.x <= (BelviriaGameData.GAME_WIDTH - this.curMapWidth) )
+						pos.x = (BelviriaGameData.GAME_WIDTH - this.curMapWidth);
 		
 				if(pos.y >= this.curMapHeight)
 						pos.y = this.curMapHeight;
 		
-				if(pos.y <= (600 - this.curMapHeight) )
-						pos.y = (600 - this.curMapHeight);
+				if(pos.y <= (BelviriaGameData.GAME_HEIGHT - this.curMapHeight) )
+						pos.y = (BelviriaGameData.GAME_HEIGHT - this.curMapHeight);
 		
 				this.WMContainer.transform.position = pos;
 		
@@ -461,14 +461,14 @@ public class BelviriaWorldMap : BelviriaMonoBehaviour {
 		if(targetPos.x >= this.curMapWidth)
 			targetPos.x = this.curMapWidth;
 		
-		if(targetPos.x <= (900 - this.curMapWidth) )
-			targetPos.x = (900 - this.curMapWidth);
+		if(targetPos.x <= (BelviriaGameData.GAME_WIDTH - this.curMapWidth) )
+			targetPos.x = (BelviriaGameData.GAME_WIDTH - this.curMapWidth);
 		
 		if(targetPos.y >= this.curMapHeight)
 			targetPos.y = this.curMapHeight;
 		
-		if(targetPos.y <= (600 - this.curMapHeight) )
-			targetPos.y = (600 - this.curMapHeight);
+		if(targetPos.y <= (BelviriaGameData.GAME_HEIGHT - this.curMapHeight) )
+			targetPos.y = (BelviriaGameData.GAME_HEIGHT - this.curMapHeight);
 		
 		WMContainer.transform.DOMove(targetPos, 0.2f).SetEase(Ease.OutExpo);
 		
@@ -620,7 +620,7 @@ public class BelviriaWorldMap : BelviriaMonoBehaviour {
 						BelviriaResource.instance.PlayHoverSound();
 				}
 				else {
-						if(curSelectedMap.Level == 16 ) {
+						if(curSelectedMap.Level == BelviriaGameData.MAX_STAGE ) {
 								if(BelviriaGameData.showLogs){
 										Debug.Log("Entering Last Boss Battle !!");
 								}
