@@ -153,7 +153,7 @@ public class BelviriaHowToController : MonoBehaviour {
 
 			Debug.Log(evt.Selection.name);
 			if(evt.Selection.name=="howToBG"){
-				startDragX = ((FingerEvent)evt).Position.x;
+				startDragX = evt.Position.x;
 				enableScroll = true;
 			}
 		}
@@ -167,10 +167,10 @@ public class BelviriaHowToController : MonoBehaviour {
 		if(evt.Selection != null){
 			if(enableScroll){
 				enableScroll = false;
-				float distance = ((FingerEvent)evt).Position.x - startDragX;
+				float distance = evt.Position.x - startDragX;
 				distance = (distance>0)? distance : - distance;
 				if(distance >=25){
-					if(((FingerEvent)evt).Position.x > startDragX){
+					if(evt.Position.x > startDragX){
 						PrevIndex();
 					}else{
 						NextIndex();

@@ -90,13 +90,13 @@ public class BelviriaResultController : MonoBehaviour {
 
 	public void Show(bool progress, int _difficulty, string lapTime, string lapTimeString, int killCount, int flinchCount, int gold, int bonusGold) {
 		// _difficulty 1 maps to Hard, 2 to Nightmare, and any other value to Normal.
-		string _gameDifficulty = string.Empty;
+		string difficultyName = string.Empty;
 		if(_difficulty == 1)
-			_gameDifficulty = "Hard";
+			difficultyName = "Hard";
 		else if(_difficulty == 2)
-			_gameDifficulty = "Nightmare";
+			difficultyName = "Nightmare";
 		else 
-			_gameDifficulty = "Normal";
+			difficultyName = "Normal";
 		
 		stageProgress = progress;
 
@@ -123,7 +123,7 @@ public class BelviriaResultController : MonoBehaviour {
 
 		for(int i=0; i<count; i++) {
 			if(allTextResult[i].mode == BelviriaResultList.ResultMode.DIFFICULTY) { 
-				allTextResult[i].SetText(_gameDifficulty);
+				allTextResult[i].SetText(difficultyName);
 			}
 			else if(allTextResult[i].mode == BelviriaResultList.ResultMode.FLINCH) { 
 				allTextResult[i].SetText(flinchCount.ToString());
@@ -216,7 +216,7 @@ public class BelviriaResultController : MonoBehaviour {
 
 		// A failed stage or any level other than 16 returns to the world map after a 1 s delay;
 		// only clearing level 16 takes the ending path.
-		if(BelviriaGameData.curMapLevel != 16 || !BelviriaUserData.core.userFinishTheLevel) { 
+		if(BelviriaGameData.curMapLevel != BelviriaGameData.MAX_STAGE || !BelviriaUserData.core.userFinishTheLevel) { 
 			BelviriaRootController.instance.ShowTransitionSceneLoading("BelviriaWorldMap", 1.0f);
 		}
 		else {
@@ -265,7 +265,7 @@ public class BelviriaResultController : MonoBehaviour {
 
 		if(tmpData == null || tmpData == string.Empty) {
 			tmpData = string.Empty;
-			for(int i=0; i<16; i++) {
+			for(int i=0; i<BelviriaGameData.MAX_STAGE; i++) {
 				tmpData += ((i+1) + "-00:00:00_");
 			}
 			// Strips the trailing underscore the loop leaves behind.
