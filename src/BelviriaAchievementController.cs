@@ -96,9 +96,9 @@ public class BelviriaAchievementController : MonoBehaviour {
 	/// </summary>
 	public bool HasAchievement(BelviriaAchievementData acv) {
 		for(int i=0,length=BelviriaAchievementData.allAcvData.Count;i<length;i++) {
-			BelviriaAchievementData d = BelviriaAchievementData.allAcvData[i];
-			if(d.id == acv.id) {
-				return d.collected;
+			BelviriaAchievementData entry = BelviriaAchievementData.allAcvData[i];
+			if(entry.id == acv.id) {
+				return entry.collected;
 			}
 		}
 		
@@ -107,24 +107,24 @@ public class BelviriaAchievementController : MonoBehaviour {
 	
 	public void AddNewAchievement(string id) {
 		// The id is expected to exist in the loaded list.
-		BelviriaAchievementData d = BelviriaAchievementData.GetAchievementData(id);
+		BelviriaAchievementData acv = BelviriaAchievementData.GetAchievementData(id);
 		
-		if(HasAchievement(d))
+		if(HasAchievement(acv))
 			return;
 		
-		curShowAchievement = d;
+		curShowAchievement = acv;
 		// Marking the entry collected before Show makes later calls for it return early, so it is
 		// shown and saved only once.
 		curShowAchievement.collected = true;
 		Show();
 	}
 	
-	public void AddNewAchievement(BelviriaAchievementData id)
+	public void AddNewAchievement(BelviriaAchievementData acv)
 	{
-		if(HasAchievement(id))
+		if(HasAchievement(acv))
 			return;
 		
-		curShowAchievement = id;
+		curShowAchievement = acv;
 		curShowAchievement.collected = true;
 		Show();		
 	}

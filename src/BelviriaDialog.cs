@@ -53,8 +53,8 @@ public class BelviriaDialog : MonoBehaviour {
       animateElapsed += Time.deltaTime;
       // The scale is 1 plus a tenth of the curve value at the elapsed fraction, so a curve value
       // of 1 gives 1.1. The scale is set back to exactly 1 once the delay is reached.
-      float scalee = 1f + BelviriaDialogController.core.dialogCurveAnim.Evaluate(animateElapsed/animateDelay) * 0.1f;
-      this.transform.localScale = new Vector3(scalee,scalee,1);
+      float scale = 1f + BelviriaDialogController.core.dialogCurveAnim.Evaluate(animateElapsed/animateDelay) * 0.1f;
+      this.transform.localScale = new Vector3(scale,scale,1);
       
       if (animateElapsed >= animateDelay)
       {
