@@ -198,18 +198,18 @@ public class BelviriaMenuController : MonoBehaviour
 				int length = splitcont.Length;
 				string result = string.Empty;
 		
-				int dd = 1;
+				int digitCount = 1;
 		
 				System.Collections.Generic.List<char> teks = new System.Collections.Generic.List<char> ();
 		
 				for (int i = length - 1; i >= 0; i--) {
 						teks.Add (splitcont [i]);
 			
-						if (i != 0 && i != length - 1 && dd % 3 == 0) {
+						if (i != 0 && i != length - 1 && digitCount % 3 == 0) {
 								teks.Add ('.');
 						}
 			
-						dd++;
+						digitCount++;
 				}
 		
 				length = teks.Count;

@@ -261,18 +261,18 @@ public class BelviriaResultController : MonoBehaviour {
 	void SaveLastMapData() {
 		string lapTimeData = string.Empty;
 
-		string tmpData = PlayerPrefs.GetString("ma18eyuhqeo" + BelviriaGameData.curMapDifficulty);
+		string storedLapTimes = PlayerPrefs.GetString("ma18eyuhqeo" + BelviriaGameData.curMapDifficulty);
 
-		if(tmpData == null || tmpData == string.Empty) {
-			tmpData = string.Empty;
+		if(storedLapTimes == null || storedLapTimes == string.Empty) {
+			storedLapTimes = string.Empty;
 			for(int i=0; i<BelviriaGameData.MAX_STAGE; i++) {
-				tmpData += ((i+1) + "-00:00:00_");
+				storedLapTimes += ((i+1) + "-00:00:00_");
 			}
 			// Strips the trailing underscore the loop leaves behind.
-			tmpData = tmpData.Substring(0, tmpData.Length-1);
+			storedLapTimes = storedLapTimes.Substring(0, storedLapTimes.Length-1);
 		}
 
-		string[] lapTimeDataArray = tmpData.Split('_');
+		string[] lapTimeDataArray = storedLapTimes.Split('_');
 		int count = lapTimeDataArray.Length;
 		if(count > 0) {
 			lapTimeDataArray[count-1] = BelviriaGameData.curMapLevel + "-" + BelviriaGameData.curLastLapTime;
