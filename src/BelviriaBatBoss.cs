@@ -55,9 +55,9 @@ public class BelviriaBatBoss : BelviriaEnemy {
         attackRange[2] = 3f;
         attackRange[3] = 3;
 
-        attackPowers[1] = (int)((float)attackPowers[1] * 2f);
-        attackPowers[2] = (int)((float)attackPowers[2] * 2.2f);
-        attackPowers[3] = (int)((float)attackPowers[3] * 2f);
+        attackPowers[1] = (int)(attackPowers[1] * 2f);
+        attackPowers[2] = (int)(attackPowers[2] * 2.2f);
+        attackPowers[3] = (int)(attackPowers[3] * 2f);
 
         maxHP *= 7;
 

@@ -50,9 +50,9 @@ public class BelviriaBombMan : BelviriaEnemy
         attackRange[2] = 3;
         attackRange[3] = 3;
 
-        attackPowers[1] = (int)((float)attackPowers[1] * 1.2f);
-        attackPowers[2] = (int)((float)attackPowers[2] * 1.2f);
-        attackPowers[3] = (int)((float)attackPowers[3] * 1.2f);
+        attackPowers[1] = (int)(attackPowers[1] * 1.2f);
+        attackPowers[2] = (int)(attackPowers[2] * 1.2f);
+        attackPowers[3] = (int)(attackPowers[3] * 1.2f);
 
         maxHP *= 8;
 

@@ -39,9 +39,9 @@ public class BelviriaCactusBoss : BelviriaEnemy {
         attackRange[2] = 3f;
         attackRange[3] = 3;
 
-        attackPowers[1] = (int)((float)attackPowers[1] * 1.3f);
-        attackPowers[2] = (int)((float)attackPowers[2] * 0.7f);
-        attackPowers[3] = (int)((float)attackPowers[3] * 2);
+        attackPowers[1] = (int)(attackPowers[1] * 1.3f);
+        attackPowers[2] = (int)(attackPowers[2] * 0.7f);
+        attackPowers[3] = (int)(attackPowers[3] * 2f);
 		
         maxHP *= 8;
 

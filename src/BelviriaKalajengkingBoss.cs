@@ -38,9 +38,9 @@ public class BelviriaKalajengkingBoss : BelviriaEnemy {
         attackRange[2] = 3;
         attackRange[3] = 2;
 
-        attackPowers[1] = (int)((float)attackPowers[1] * 2f);
-        attackPowers[2] = (int)((float)attackPowers[2] * 1f);
-        attackPowers[3] = (int)((float)attackPowers[3] * 2f);
+        attackPowers[1] = (int)(attackPowers[1] * 2f);
+        attackPowers[2] = (int)(attackPowers[2] * 1f);
+        attackPowers[3] = (int)(attackPowers[3] * 2f);
 
         maxHP *= 8;
 
