@@ -43,20 +43,20 @@ public class BelviriaBat : BelviriaEnemy
 		
 		for(int i = 0; i < totalSoul; i++)
 		{
-			BelviriaBullet b = gamePool.Spawn(soul.transform).GetComponent<BelviriaBullet>();
-			b.transform.localScale = transform.localScale;
+			BelviriaBullet spawnedSoul = gamePool.Spawn(soul.transform).GetComponent<BelviriaBullet>();
+			spawnedSoul.transform.localScale = transform.localScale;
 			Vector3 pos = targetUnit.transform.position;
 			pos.z = -9f;
 			if(transform.localScale.x > 0f)
 			{
-				b.transform.eulerAngles = new Vector3(0f,0f, 180f + offsetAngle[i]);
+				spawnedSoul.transform.eulerAngles = new Vector3(0f,0f, 180f + offsetAngle[i]);
 			}
 			else
 			{
-				b.transform.eulerAngles = new Vector3(0f,0f,offsetAngle[i]);
+				spawnedSoul.transform.eulerAngles = new Vector3(0f,0f,offsetAngle[i]);
 			}
-			b.transform.position = pos;
-			b.InitBullet(20f,5f,attackPowers[2],this,targetUnit);
+			spawnedSoul.transform.position = pos;
+			spawnedSoul.InitBullet(20f,5f,attackPowers[2],this,targetUnit);
 		}
 	}
 	

@@ -33,13 +33,13 @@ public class BelviriaBowGoblin : BelviriaEnemy
 	
 	protected void Shoot()
 	{
-		BelviriaBullet b = gamePool.Spawn(arrow.transform).GetComponent<BelviriaBullet>();
-		b.transform.localScale = transform.localScale;
+		BelviriaBullet spawnedArrow = gamePool.Spawn(arrow.transform).GetComponent<BelviriaBullet>();
+		spawnedArrow.transform.localScale = transform.localScale;
 		Vector3 pos = colTarget.transform.position;
 		pos.z = -9f;
-		b.transform.position = pos;
+		spawnedArrow.transform.position = pos;
 		
-		b.InitBullet(transform.localScale.x * -30F,1f,attackPowers[1],this,targetUnit);
+		spawnedArrow.InitBullet(transform.localScale.x * -30F,1f,attackPowers[1],this,targetUnit);
 		audio.PlayOneShot(shootSfx);
 	}
 	

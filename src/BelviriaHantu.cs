@@ -46,13 +46,13 @@ public class BelviriaHantu : BelviriaEnemy
 	
 	protected void Shoot()
 	{
-		BelviriaBullet b = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
-		b.transform.localScale = transform.localScale;
+		BelviriaBullet spawnedBullet = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
+		spawnedBullet.transform.localScale = transform.localScale;
 		Vector3 pos = colTarget.transform.position;
 		pos.z = -9f;
-		b.transform.position = pos;
+		spawnedBullet.transform.position = pos;
 		
-		b.InitBullet(transform.localScale.x * -10F,3f,attackPowers[2],this,targetUnit);
+		spawnedBullet.InitBullet(transform.localScale.x * -10F,3f,attackPowers[2],this,targetUnit);
 		audio.PlayOneShot(shootSfx);
 	}
 	

@@ -53,13 +53,13 @@ public class BelviriaLebah : BelviriaEnemy
 	
 	private void ShootBullet()
 	{
-		BelviriaBullet b = gamePool.Spawn(normalBullet.transform).GetComponent<BelviriaBullet>();
-		b.transform.localScale = transform.localScale;
+		BelviriaBullet spawnedBullet = gamePool.Spawn(normalBullet.transform).GetComponent<BelviriaBullet>();
+		spawnedBullet.transform.localScale = transform.localScale;
 		Vector3 pos = colTarget.transform.position;		
 		pos.y -= 2.5f;
 		pos.z = -9f;
-		b.transform.position = pos;
-		b.InitBullet(transform.localScale.x * -30F,1f,attackPowers[1],this,targetUnit);
+		spawnedBullet.transform.position = pos;
+		spawnedBullet.InitBullet(transform.localScale.x * -30F,1f,attackPowers[1],this,targetUnit);
 	}
 	
 	protected void Shoot()

@@ -55,23 +55,23 @@ public class BelviriaWisp : BelviriaEnemy
 				
 		for(int i = 0; i < 2; i++)
 		{
-			BelviriaBullet b = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
-			b.transform.localScale = transform.localScale;
+			BelviriaBullet spawnedBullet = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
+			spawnedBullet.transform.localScale = transform.localScale;
 			
 			Vector3 pos = colTarget.transform.position;
 			pos.z = -9f;
-			b.transform.position = pos;
-			b.dir = i;
+			spawnedBullet.transform.position = pos;
+			spawnedBullet.dir = i;
 			
-			float d = transform.localScale.x > 0 ? -1 : 1;
+			float dir = transform.localScale.x > 0 ? -1 : 1;
 			
-			b.radius = 10F;
+			spawnedBullet.radius = 10F;
 			
-			b.InitBullet(d * 30F,5f,attackPowers[1],this,targetUnit);
-			b.damage = attackPowers[1];
-			b.inflictAbnormal = false;
+			spawnedBullet.InitBullet(dir * 30F,5f,attackPowers[1],this,targetUnit);
+			spawnedBullet.damage = attackPowers[1];
+			spawnedBullet.inflictAbnormal = false;
 			
-			b.ReInit();
+			spawnedBullet.ReInit();
 		}
 		
 		audio.PlayOneShot(shootSfx);
