@@ -234,24 +234,24 @@ public class BelviriaAz : BelviriaEnemy {
 	protected void Shoot()
 	{
 		float[] goDirn = { -45f, 45f };
-		for(int b=0;b<2;b++)
+		for(int i=0;i<2;i++)
 		{
-			BelviriaBullet iBoss = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
-			iBoss.transform.localScale = transform.localScale;
+			BelviriaBullet spawnedBullet = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
+			spawnedBullet.transform.localScale = transform.localScale;
 			Vector3 pos = colTarget.transform.position;
 			pos.z = -9;
-			iBoss.transform.position = pos;
-			iBoss.dir = b;
+			spawnedBullet.transform.position = pos;
+			spawnedBullet.dir = i;
 			
 			
 			float dir = transform.localScale.x > 0 ? -1 : 1;
 			
-			iBoss.radius = 40f;
-			iBoss.InitBullet(dir * 20,
+			spawnedBullet.radius = 40f;
+			spawnedBullet.InitBullet(dir * 20,
 				5, attackPowers[2], this, targetUnit);
-			iBoss.damage = attackPowers[2];
-			iBoss.inflictAbnormal = true;
-			iBoss.ReInit();
+			spawnedBullet.damage = attackPowers[2];
+			spawnedBullet.inflictAbnormal = true;
+			spawnedBullet.ReInit();
 						
 			
 		}
@@ -278,25 +278,25 @@ public class BelviriaAz : BelviriaEnemy {
 	protected void ShootNormal()
 	{
 		float[] goDirn = { -20f, 20f };
-		for(int b=0;b<2;b++)
+		for(int i=0;i<2;i++)
 		{
-			BelviriaBullet iBoss = gamePool.Spawn(normalBullet.transform).GetComponent<BelviriaBullet>();
-			iBoss.transform.localScale = transform.localScale;
+			BelviriaBullet spawnedBullet = gamePool.Spawn(normalBullet.transform).GetComponent<BelviriaBullet>();
+			spawnedBullet.transform.localScale = transform.localScale;
 			Vector3 pos = colTarget.transform.position;
 			pos.z = -9;
-			iBoss.transform.position = pos;
-			iBoss.dir = b;
+			spawnedBullet.transform.position = pos;
+			spawnedBullet.dir = i;
 			
 			float dir = transform.localScale.x > 0 ? -1 : 1;
 			
-			iBoss.radius = 10;
-			iBoss.InitBullet(dir * 30,
+			spawnedBullet.radius = 10;
+			spawnedBullet.InitBullet(dir * 30,
 				5, attackPowers[1], this, targetUnit);
-			iBoss.damage = attackPowers[1];
+			spawnedBullet.damage = attackPowers[1];
 			
-			iBoss.inflictAbnormal = false;
+			spawnedBullet.inflictAbnormal = false;
 			
-			iBoss.ReInit();
+			spawnedBullet.ReInit();
 						
 			
 		}

@@ -80,8 +80,7 @@ public class BelviriaBatBoss : BelviriaEnemy {
 		}
 		
 		for(int i = 0; i < totalSoul; i++) {
-			Transform gob = gamePool.Spawn(soul.transform);
-			BelviriaBullet bullet = gob.GetComponent<BelviriaBullet>();
+			BelviriaBullet bullet = gamePool.Spawn(soul.transform).GetComponent<BelviriaBullet>();
 			bullet.transform.localScale = transform.localScale;
 			
 			Vector3 pos = targetUnit.transform.position;

@@ -83,17 +83,17 @@ public class BelviriaSandManBoss : BelviriaEnemy
 	
 	protected void Shoot()
 	{		
-		BelviriaBullet porkyBullet = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
-		porkyBullet.transform.localScale = transform.localScale;
+		BelviriaBullet sandBullet = gamePool.Spawn(bullet.transform).GetComponent<BelviriaBullet>();
+		sandBullet.transform.localScale = transform.localScale;
 		
 		Vector3 targetPosition = colTarget.transform.position;
 		
 		targetPosition.z = -9;
 		targetPosition.y += 1;
 		
-		porkyBullet.transform.position = targetPosition;
+		sandBullet.transform.position = targetPosition;
 		
-		porkyBullet.InitBullet(transform.localScale.x * -30, 1, attackPowers[2], this, targetUnit);
+		sandBullet.InitBullet(transform.localScale.x * -30, 1, attackPowers[2], this, targetUnit);
 		
 		audio.PlayOneShot(shootSfx);
 	}
