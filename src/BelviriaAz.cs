@@ -407,13 +407,13 @@ public class BelviriaAz : BelviriaEnemy {
 	
 	private void ExecuteMagic ()
 	{
-		if(attackCombo == 3) {
+		if(attackCombo == LIGHTNING_STORM) {
 			LightningStorm();
-		} else if(attackCombo == 6) {
+		} else if(attackCombo == SEISMIC_STRAIN) {
 			SeismicStrain();
-		} else if(attackCombo == 5) {
+		} else if(attackCombo == HURRICANE) {
 			Hurricane();
-		} else if(attackCombo == 4) {
+		} else if(attackCombo == CRIMSON_STORM) {
 			CrimsonStorm();
 		}
 	}
@@ -551,7 +551,7 @@ public class BelviriaAz : BelviriaEnemy {
 		distY = distY > 0 ? distY : -distY;
 	
 		if(targetUnit.abnormalStatus != null) {
-			if(targetUnit.abnormalStatus.aType == 0) {
+			if(targetUnit.abnormalStatus.aType == BelviriaAbnormal.FREEZE) {
 				if(dist < 5) {
 					attackCombo = HURRICANE;
 				} else {
@@ -559,7 +559,7 @@ public class BelviriaAz : BelviriaEnemy {
 				}
 				
 				return;
-			} else if(targetUnit.abnormalStatus.aType == 2) {
+			} else if(targetUnit.abnormalStatus.aType == BelviriaAbnormal.STUNNED) {
 				attackCombo = HURRICANE;
 				
 				return;

@@ -137,7 +137,7 @@ public class BelviriaBatBoss : BelviriaEnemy {
 
     protected void StartDash() {
         attackCombo = 2;
-        CastSkill(3);
+        CastSkill(DASH);
     }
 
     protected override void ExecuteSkill() {

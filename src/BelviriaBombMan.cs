@@ -145,7 +145,7 @@ public class BelviriaBombMan : BelviriaEnemy
 	
 	protected void StartShoot(){
 		attackCombo = 2;
-		CastSkill(12);
+		CastSkill(SHOOT_PROJECTILE);
 	}
 	
 	protected override void AnimateAttack (float dist)
@@ -177,7 +177,7 @@ public class BelviriaBombMan : BelviriaEnemy
 	protected void UltimateAttack(){
 		hittingGround = false;
 		attackCombo = 3;
-		CastSkill(16);
+		CastSkill(FIRE_BALL);
 	}
 	
 	protected override void PrepareAttack ()

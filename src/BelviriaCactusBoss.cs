@@ -70,7 +70,7 @@ public class BelviriaCactusBoss : BelviriaEnemy {
 
     protected void StartShoot() {
         attackCombo = 2;
-        CastSkill(12);
+        CastSkill(SHOOT_PROJECTILE);
     }
 
     protected override void ExecuteSkill() {

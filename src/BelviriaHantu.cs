@@ -59,7 +59,7 @@ public class BelviriaHantu : BelviriaEnemy
 	protected void StartShoot()
 	{
 		attackCombo = 2;
-		CastSkill(12);
+		CastSkill(SHOOT_PROJECTILE);
 	}
 	
 	protected override void ExecuteSkill ()

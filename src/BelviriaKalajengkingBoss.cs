@@ -147,7 +147,7 @@ public class BelviriaKalajengkingBoss : BelviriaEnemy {
 
     protected void StartShoot() {
         attackCombo = 2;
-        CastSkill(12);
+        CastSkill(SHOOT_PROJECTILE);
     }
 
     protected override void ExecuteSkill() {

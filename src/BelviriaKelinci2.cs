@@ -95,7 +95,7 @@ public class BelviriaKelinci2 : BelviriaEnemy
 	protected void StartDash()
 	{
 		attackCombo = 2;
-		CastSkill(3);	
+		CastSkill(DASH);	
 	}
 	
 	protected override void ExecuteSkill()

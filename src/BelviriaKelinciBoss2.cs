@@ -77,7 +77,7 @@ public class BelviriaKelinciBoss2 : BelviriaEnemy {
 	protected void StartDash()
 	{
 		attackCombo = 2;
-		CastSkill(3);
+		CastSkill(DASH);
 	}
 
 	protected override void ExecuteSkill ()

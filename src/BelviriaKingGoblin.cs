@@ -73,7 +73,7 @@ public class BelviriaKingGoblin : BelviriaEnemy {
 	protected void StartShoot()
 	{
 		attackCombo = 2;
-		CastSkill(12);
+		CastSkill(SHOOT_PROJECTILE);
 	}
 
 	protected override void ExecuteSkill ()
@@ -127,7 +127,7 @@ public class BelviriaKingGoblin : BelviriaEnemy {
 			attackCombo = 1;
 			base.PrepareAttack();
 		} else {
-			if (targetUnit != null && targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == 0)
+			if (targetUnit != null && targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == BelviriaAbnormal.FREEZE)
 			{
 				attackCombo = 1;
 				base.PrepareAttack ();

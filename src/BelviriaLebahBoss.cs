@@ -83,7 +83,7 @@ public class BelviriaLebahBoss : BelviriaEnemy {
 	protected void StartDash()
 	{
 		attackCombo = 2;
-		CastSkill(3);
+		CastSkill(DASH);
 	}
 
 	protected override void RandomAttack ()

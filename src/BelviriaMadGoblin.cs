@@ -155,7 +155,7 @@ public class BelviriaMadGoblin : BelviriaEnemy {
 	protected void UltimateAttack()
 	{
 		attackCombo = 3;
-		CastSkill(17);
+		CastSkill(FROST_VORTEX);
 	}
 	
 	protected override void PrepareAttack ()
@@ -169,7 +169,7 @@ public class BelviriaMadGoblin : BelviriaEnemy {
 		} else if (attackCombo == 2) {
 			MegaAttack ();
 		} else {
-			if (targetUnit != null && targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == 0)
+			if (targetUnit != null && targetUnit.abnormalStatus != null && targetUnit.abnormalStatus.aType == BelviriaAbnormal.FREEZE)
 			{
 				//Cancel Ultimate
 				MegaAttack();

@@ -80,7 +80,7 @@ public class BelviriaWisp : BelviriaEnemy
 	protected void StartShoot()
 	{
 		attackCombo = 2;
-		CastSkill(12);
+		CastSkill(SHOOT_PROJECTILE);
 	}
 	
 	protected override void ExecuteSkill ()

@@ -67,7 +67,7 @@ public class Hinokalajengking : BelviriaEnemy
 	protected void StartShoot()
 	{
 		attackCombo = 2;
-		CastSkill(12);
+		CastSkill(SHOOT_PROJECTILE);
 	}
 	
 	protected override void ExecuteSkill ()
