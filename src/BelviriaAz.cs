@@ -176,21 +176,21 @@ public class BelviriaAz : BelviriaEnemy {
 		hittingGround = false;
 	}
 	
-	protected override void AnimationComplete (tk2dSpriteAnimator arg1, tk2dSpriteAnimationClip arg2)
+	protected override void AnimationComplete (tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
 	{
-		base.AnimationComplete (arg1, arg2);
+		base.AnimationComplete (animator, clip);
 		
-		Debug.Log("Animation " + arg1.CurrentClip.name);
+		Debug.Log("Animation " + animator.CurrentClip.name);
 		
-		if(arg1.CurrentClip.name == DIED) {
+		if(animator.CurrentClip.name == DIED) {
 			sprite.Play("talk");
-		} else if(arg1.CurrentClip.name == "teleport") {
+		} else if(animator.CurrentClip.name == "teleport") {
 			SpawnMonster();
 			
 			if(shadowGO != null) {
 				shadowGO.SetActive(false);
 			}
-		} else if(arg1.CurrentClip.name == "show") {
+		} else if(animator.CurrentClip.name == "show") {
 			SetState(IDLE);
 			audio.PlayOneShot(beginSound, 2);
 			

@@ -74,12 +74,12 @@ public class BelviriaKalajengkingBoss : BelviriaEnemy {
 
     }
 
-    protected override void AnimationComplete(tk2dSpriteAnimator arg1, tk2dSpriteAnimationClip arg2) {
-        base.AnimationComplete(arg1, arg2);
+    protected override void AnimationComplete(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip) {
+        base.AnimationComplete(animator, clip);
 
-        if (arg1.CurrentClip.name == "hide") {
+        if (animator.CurrentClip.name == "hide") {
             isHiding = true;
-        } else if (arg1.CurrentClip.name == "show") {
+        } else if (animator.CurrentClip.name == "show") {
             executeSkill = true;
             startHideAttack = false;
             sprite.Play(IDLE);

@@ -112,11 +112,11 @@ public class BelviriaPumpkin : BelviriaEnemy
 		audio.PlayOneShot(shootSfx);
 	}
 	
-	protected override void AnimationComplete(tk2dSpriteAnimator arg1, tk2dSpriteAnimationClip arg2)
+	protected override void AnimationComplete(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
 	{
-		base.AnimationComplete(arg1, arg2);
+		base.AnimationComplete(animator, clip);
 		
-		if (arg1.CurrentClip.name == CAST)
+		if (animator.CurrentClip.name == CAST)
 		{
 			sprite.Play("castLoop");
 		}
