@@ -180,7 +180,7 @@ public class BelviriaWorldMap : BelviriaMonoBehaviour {
 			
 						Debug.Log("Cur Map Level : " + BelviriaGameData.curMapLevel);
 						//Open Next Map
-						if(BelviriaGameData.curMapLevel == BelviriaUserData.core.userLastMapLevel && BelviriaGameData.curMapLevel != BelviriaGameData.MAX_STAGE && finMap != null) {
+						if(BelviriaGameData.curMapLevel == BelviriaUserData.core.userLastMapLevel && BelviriaGameData.curMapLevel != 16 && finMap != null) {
 								if(!BelviriaGameData.demoVersion || BelviriaUserData.core.userLastMapLevel <= BelviriaGameData.demoLastStage ){
 										Debug.Log("Open Next Map !!");
 					
