@@ -443,8 +443,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 	
 	public virtual void ResetUnit()
 	{
-		curHP = attributes[1].GetModifiedValue();
-		curMana = attributes[2].GetModifiedValue();
+		curHP = attributes[BelviriaAttribute.HP].GetModifiedValue();
+		curMana = attributes[BelviriaAttribute.MP].GetModifiedValue();
 
 		//Reset Flinch
 		diedElapsed = 0;
@@ -547,8 +547,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		}
 		
 		string combo = ""; // combo string for attack animation
-		int tmpAttack = newState.IndexOf(ATTACK);
-		if(tmpAttack != -1) {
+		int attackPos = newState.IndexOf(ATTACK);
+		if(attackPos != -1) {
 			combo = newState.Substring(ATTACK.Length);
 			newState = ATTACK; 
 			if(lastAttackCombo == newState+""+combo) {
@@ -643,7 +643,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			}
 			else
 			{
-				string tmpState = curState;
+				string savedState = curState;
 				//for silver boss
 				if(combo == "5")
 				{
@@ -670,7 +670,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 					weaponAnim.Play(curState + "" + combo);
 				}
 				
-				curState = tmpState;
+				curState = savedState;
 			}
 		}
 		else
@@ -774,10 +774,10 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			if(castElapsed >= castDelay) {
 
 				if(curCastSkill != null) {
-					BelviriaSkill tmpSkill = gamePool.Spawn(curCastSkill.rootTransform).gameObject.GetComponent<BelviriaSkill>();
-					tmpSkill.SetIconMode(false);
-					tmpSkill.skillMode = 0;
-					tmpSkill.Execute(this, curCastSkill);
+					BelviriaSkill castSkill = gamePool.Spawn(curCastSkill.rootTransform).gameObject.GetComponent<BelviriaSkill>();
+					castSkill.SetIconMode(false);
+					castSkill.skillMode = 0;
+					castSkill.Execute(this, curCastSkill);
 				}
 				
 				SetState(CAST_FINISH);
@@ -865,8 +865,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		
 		isDied = false;
 		
-		BelviriaGamePlay.instance.HealHP(attributes[1].GetModifiedValue());
-		BelviriaGamePlay.instance.HealMana(attributes[2].GetModifiedValue());
+		BelviriaGamePlay.instance.HealHP(attributes[BelviriaAttribute.HP].GetModifiedValue());
+		BelviriaGamePlay.instance.HealMana(attributes[BelviriaAttribute.MP].GetModifiedValue());
 		
 		BelviriaResource.instance.PlayResurrectionSound();		
 		BelviriaGamePlay.EffectMgr().Show(BelviriaResource.instance.E_resurection, this, 0, 0, false, 0, 0f);
@@ -881,16 +881,16 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		BelviriaGamePlay.instance.miniMap.AddIndicator(this.gameObject, "Lucy");
 		
 		//PowUp Enemies
-		GameObject[] tmpEnemies = GameObject.FindGameObjectsWithTag("Enemy");
-		int enemyCount = tmpEnemies.Length;
+		GameObject[] enemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
+		int enemyCount = enemyObjects.Length;
 		bool found = false;
 		for(int i=0;i<enemyCount;i++) {
-			BelviriaUnit enemyUnit = tmpEnemies[i].GetComponent<BelviriaUnit>();
+			BelviriaUnit enemyUnit = enemyObjects[i].GetComponent<BelviriaUnit>();
 			if(enemyUnit != null) {
 				if(!enemyUnit.isDied) {
 					if(enemyUnit.unitClan == ENEMY) {
 						found = true;
-						attackPower = (int)(attributes[0].GetModifiedValue() * attackModifier[attackCombo]);
+						attackPower = (int)(attributes[BelviriaAttribute.ATK].GetModifiedValue() * attackModifier[attackCombo]);
 						int blastDamage = (int)UnityEngine.Random.Range(attackPower*5f, attackPower*8f);
 						enemyUnit.GetDamage(blastDamage, this, DMG_FIRE, true);
 						BelviriaGamePlay.ShowCombo();
@@ -906,8 +906,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 	
 	public bool CheckStatusExist(string status)
 	{
-		int tmpCount = allStatus.Count;
-		for(int i=0;i<tmpCount;i++)
+		int statusCount = allStatus.Count;
+		for(int i=0;i<statusCount;i++)
 		{
 			if(allStatus[i].id == status)
 				return true;
@@ -956,7 +956,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 					}
 				}
 			}
-			if(unitClan == FRIEND) { defensePower = attributes[3].GetModifiedValue(); }
+			if(unitClan == FRIEND) { defensePower = attributes[BelviriaAttribute.DEF].GetModifiedValue(); }
 			if(defensePower > 0) {
 				damage -= (int)(((defensePower/MAX_DEFENSE)*MAX_DAMAGE_REDUCTION) * damage);
 				if(damage <= 0) damage = 1;
@@ -1049,8 +1049,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 				
 				if((!IsUsingSpecialSkill) && attackMode < DMG_WATER)
 				{
-					float tmpStep = knockbackMod * curStep;
-					Tween(transform.position.x + (tmpStep * knockbackPower), 0.1f);
+					float knockbackStep = knockbackMod * curStep;
+					Tween(transform.position.x + (knockbackStep * knockbackPower), 0.1f);
 				}
 				
 			}
@@ -1058,8 +1058,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			{
 				if(attackMode != DMG_POISON)
 				{
-					float xScale = targetX - transform.position.x;
-					transform.localScale = xScale > 0 ? new Vector3(-1.0f, 1.0f, 1.0f) : Vector3.one; 
+					float distToTargetX = targetX - transform.position.x;
+					transform.localScale = distToTargetX > 0 ? new Vector3(-1.0f, 1.0f, 1.0f) : Vector3.one; 
 				}
 			}
 		}
@@ -1155,10 +1155,10 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		if(unitClan == FRIEND) { if(BelviriaGameData.showLogs) Debug.Log("Game System : Obtained "+unit.Exp+" Exp."); }
 		
 		bool isLevelFinal = false;
-		int tmplevel = 10;
+		int extraLevels = 10;
 				
 		do {
-			if(Level == MOVE_STEP + tmplevel) isLevelFinal = true;
+			if(Level == BelviriaGameData.MAX_LEVEL + extraLevels) isLevelFinal = true;
 			if(Exp >= BelviriaGameData.GetCurEXP(Level)) {
 				if(!isLevelFinal) {
 					Exp -= BelviriaGameData.GetCurEXP(Level);
@@ -1177,7 +1177,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 	protected void LevelUp() {
 		Level++;
         acvController.CheckAchievement("lvl" + Level, "Level");
-        if(Level == MOVE_STEP) {
+        if(Level == BelviriaGameData.MAX_LEVEL) {
             BelviriaServiceCenterNative.core.ReportAchievement("ACHIEVEMENT_ID_FINAL_LEVEL");
         }
         else {
@@ -1189,8 +1189,8 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		//check new attributes here, when upgrading with the same level.
 		ReInitNewAttributes();
 		if(unitClan == FRIEND) {
-			curHP = attributes[1].GetModifiedValue();
-			curMana = attributes[2].GetModifiedValue();
+			curHP = attributes[BelviriaAttribute.HP].GetModifiedValue();
+			curMana = attributes[BelviriaAttribute.MP].GetModifiedValue();
 		}
 
         BelviriaGamePlay.instance.gameController.CheckSkillUsage();
@@ -1198,11 +1198,11 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 
     public void ReInitNewAttributes() {
 		ExpToLevel = BelviriaGameData.GetCurEXP(Level);
-		attributes[0].baseValue = BelviriaGameData.GetCurAttack(Level);
-		attributes[4].baseValue = BelviriaGameData.GetCurCrit(Level);
-		attributes[1].baseValue = BelviriaGameData.GetCurHP(Level);
-		attributes[2].baseValue = BelviriaGameData.GetCurMana(Level);
-		attributes[3].baseValue = BelviriaGameData.GetCurDef(Level);
+		attributes[BelviriaAttribute.ATK].baseValue = BelviriaGameData.GetCurAttack(Level);
+		attributes[BelviriaAttribute.CRIT].baseValue = BelviriaGameData.GetCurCrit(Level);
+		attributes[BelviriaAttribute.HP].baseValue = BelviriaGameData.GetCurHP(Level);
+		attributes[BelviriaAttribute.MP].baseValue = BelviriaGameData.GetCurMana(Level);
+		attributes[BelviriaAttribute.DEF].baseValue = BelviriaGameData.GetCurDef(Level);
 	}
 	
 	public virtual void RemoveFromStage() {
@@ -1243,15 +1243,15 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 	}
 	
 	protected void DropItem() {
-		float tmpRand = UnityEngine.Random.Range(0,100);
-		float tmpSilverPer = BelviriaGameData.globalSilverPercentage + silverPercentage;
-		float tmpGoldPer = BelviriaGameData.globalSGoldPercentage + goldPercentage;
+		float roll = UnityEngine.Random.Range(0,100);
+		float silverChance = BelviriaGameData.globalSilverPercentage + silverPercentage;
+		float goldChance = BelviriaGameData.globalSGoldPercentage + goldPercentage;
 		
 		bool done = false;
 
 
 		if(unitMode == BOSS || unitMode == MINI_BOSS) {
-			if(tmpRand < 80) {
+			if(roll < 80) {
 				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.SILVER, additionalItemValue);
 			}
 			else {
@@ -1260,19 +1260,19 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			done = true;
 		}
 
-		if(tmpRand < -1) {
+		if(roll < -1) {
 			BelviriaGamePlay.DropItem(position, BelviriaItemDrop.DIAMOND, 0);
 		}
-		else if(tmpRand < 83) {
-			tmpRand = UnityEngine.Random.Range(1,100);
-			if(tmpGoldPer > tmpRand && !done) {
+		else if(roll < 83) {
+			roll = UnityEngine.Random.Range(1,100);
+			if(goldChance > roll && !done) {
                 Debug.Log("Drop Gold !!");
                 done = true;
 				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.GOLD, additionalItemValue);
 			}
 			
-			tmpRand = UnityEngine.Random.Range(1,100);
-			if(tmpSilverPer > tmpRand && !done) {
+			roll = UnityEngine.Random.Range(1,100);
+			if(silverChance > roll && !done) {
 				done = true;
 				BelviriaGamePlay.DropItem(position, BelviriaItemDrop.SILVER, additionalItemValue);
 			}
@@ -1338,16 +1338,16 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 	
 	public bool IsImmobilized()
 	{
-		bool status = false;
+		bool immobilized = false;
 		if(abnormalStatus != null)
 		{
 			if(abnormalStatus.aType == BelviriaAbnormal.FREEZE || abnormalStatus.aType == BelviriaAbnormal.STUNNED)
 			{
-				status = true;
+				immobilized = true;
 			}
 		}
 		
-		return status;
+		return immobilized;
 	}
 	
 	protected bool IsAbnormalStayIdle()
@@ -1411,7 +1411,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			}
 		}
 
-		if((object)curStateFc != null) {
+		if(curStateFc != null) {
 			if(abnormalStatus != null)
 			{
 				if(abnormalStatus.PauseUpdate && curState != FLINCH && curHP > 0)
@@ -1437,7 +1437,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		//Handling Hit protection
 		bool isPoisoned = false;
 		if(abnormalStatus != null) if(abnormalStatus.aType == BelviriaAbnormal.POISONED) isPoisoned = true;
-		if(unitClan == 0) {
+		if(unitClan == FRIEND) {
 			if(hitProtection || isPoisoned) {
 				if(hitProtectionElapsed < hitProtectionDelay) {
 					hitProtectionElapsed += Time.deltaTime;
@@ -1467,7 +1467,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		
 		if(position.x < unitBound.x) position.x = unitBound.x;
 		if(position.x > unitBound.width) position.x = unitBound.width;
-		if(unitClan == 0) {
+		if(unitClan == FRIEND) {
 			if(position.y > unitBound.y-0.16f) position.y = unitBound.y-0.16f;
 			else if(position.y > unitBound.y) position.y = unitBound.y;
 			
