@@ -108,7 +108,7 @@ public class BelviriaElena : BelviriaUnit {
 		// passes this.
 		totalAttack = attackCombos.Length -1;
 		RunSpeed = 15;
-		unitClan = 0;
+		unitClan = FRIEND;
 			
 		// Enable calls Start again, so these null checks keep references that are already set
 		// instead of fetching them again.
@@ -129,16 +129,16 @@ public class BelviriaElena : BelviriaUnit {
 		base.SetAbnormal(abnormal);
 		
 		if(abnormalStatus != null) {
-			if(abnormalStatus.aType == 2) {
+			if(abnormalStatus.aType == BelviriaAbnormal.STUNNED) {
 				BelviriaGamePlay.instance.SetAbnormalInd("STUN");
 			}
-			else if(abnormalStatus.aType == 0) {
+			else if(abnormalStatus.aType == BelviriaAbnormal.FREEZE) {
 				BelviriaGamePlay.instance.SetAbnormalInd("FROZEN");
 			}
-			else if(abnormalStatus.aType == 4) {
+			else if(abnormalStatus.aType == BelviriaAbnormal.POISONED) {
 				BelviriaGamePlay.instance.SetAbnormalInd("POISON");
 			}
-			else if(abnormalStatus.aType == 12) {
+			else if(abnormalStatus.aType == BelviriaAbnormal.SHOCKED) {
 				BelviriaGamePlay.instance.SetAbnormalInd("PARALYZE");
 			}
 		}
@@ -217,7 +217,7 @@ public class BelviriaElena : BelviriaUnit {
 		// Requires an entry at index 0 of equipment.
 		string id = equipment[0].id;
 		
-		tk2dSpriteAnimator sAnimator = BelviriaResource.instance.GetSword().GetComponent<tk2dSpriteAnimator>();
+		tk2dSpriteAnimator swordAnimator = BelviriaResource.instance.GetSword().GetComponent<tk2dSpriteAnimator>();
 
 		GameObject weaponSprite = new GameObject("Sword_"+id);
 		weaponSprite.transform.parent = this.transform;
@@ -226,7 +226,7 @@ public class BelviriaElena : BelviriaUnit {
 		weaponSprite.AddComponent<tk2dSprite>();
 		weapon = weaponSprite.AddComponent<BelviriaSword>();
 		weaponAnim = weaponSprite.AddComponent<tk2dSpriteAnimator>();
-		weaponAnim.Library = sAnimator.Library;
+		weaponAnim.Library = swordAnimator.Library;
 		int last = 14;
 		for(int i = 0; i < last; i ++) {
 			tk2dSpriteAnimationClip clip = weaponAnim.GetClipById(i);
@@ -563,12 +563,12 @@ public class BelviriaElena : BelviriaUnit {
 			if(possibleStep) {
 				//step
 				float step = -sprite.transform.localScale.x * ATTACK_STEP;
-				float _distance = BelviriaGamePlay.instance.gameController.distanceX;
-				if(_distance != 0) {
-					_distance = _distance > 0f ? 1 : -1;
-					step = _distance * ATTACK_STEP;
-					if(sprite.transform.localScale.x != -_distance) {
-						sprite.transform.localScale = new Vector3(-_distance, 1, 1);
+				float inputDirX = BelviriaGamePlay.instance.gameController.distanceX;
+				if(inputDirX != 0) {
+					inputDirX = inputDirX > 0f ? 1 : -1;
+					step = inputDirX * ATTACK_STEP;
+					if(sprite.transform.localScale.x != -inputDirX) {
+						sprite.transform.localScale = new Vector3(-inputDirX, 1, 1);
 					}
 				}
 				
@@ -764,14 +764,14 @@ public class BelviriaElena : BelviriaUnit {
 			
 			// Voice index is attackCombo − 1, or attackCombo − 3 for ice slash, clamped to
 			// voiceSounds. Ice slash on step 6 gives 3.
-			int makeRandom = 1;
+			int voiceOffset = 1;
 			if(curSwordSkillData != null) {
 				if(curSwordSkillData.id == "iceSlash") {
-					makeRandom += 2;
+					voiceOffset += 2;
 				}
 			}
 			
-			int which = attackCombo - makeRandom;
+			int which = attackCombo - voiceOffset;
 			int length = voiceSounds.Count;
 			if(which < 0) which = 0; if(which >= length) which = length - 1;
 			if(voiceSounds[attackIndex[which]] != null) {
@@ -780,14 +780,14 @@ public class BelviriaElena : BelviriaUnit {
 		}
 		
 		bool critical = false;
-		bool attackEnemy = false;
+		bool hitEnemy = false;
 		
 		bool playCritical = false;
 		
 		
 		var enemies = GameObject.FindGameObjectsWithTag("Enemy");
-		var lastEnemy = enemies.Length;
-		for(int i = 0; i < lastEnemy; i ++) {
+		var enemyCount = enemies.Length;
+		for(int i = 0; i < enemyCount; i ++) {
 			BelviriaEnemy enemy = enemies[i].GetComponent<BelviriaEnemy>();
 			float angleAccept = attackAngle[attackCombo];
 			if(enemy != null && !enemy.isDied && !enemy.hitProtection) {
@@ -813,7 +813,7 @@ public class BelviriaElena : BelviriaUnit {
 					// mastery 10 gives 190. The integer Random.Range between 95 and 285 excludes
 					// the maximum. A critical multiplies by 1.5. A critical value of 20 gives a
 					// 20% chance.
-					damage = (int)(attributes[0].GetModifiedValue() * attackModifier[attackCombo]);
+					damage = (int)(attributes[BelviriaAttribute.ATK].GetModifiedValue() * attackModifier[attackCombo]);
 					if(_swordSkill != null) {
 						damage = (int)(_swordSkill.curDamage * 0.01 * damage);
 					}
@@ -824,7 +824,7 @@ public class BelviriaElena : BelviriaUnit {
 					
 					float finalDamage = UnityEngine.Random.Range(damageMin, damageMax);
 					
-					critical = UnityEngine.Random.Range(0, 100) < attributes[4].GetModifiedValue() ? true : false;
+					critical = UnityEngine.Random.Range(0, 100) < attributes[BelviriaAttribute.CRIT].GetModifiedValue();
 					if(critical) 
 						playCritical = true;
 					if(critical)
@@ -858,7 +858,7 @@ public class BelviriaElena : BelviriaUnit {
 							// exactly the same x is never hit here.
 							if(distX < 0) {
 								if(this.transform.localScale.x >= 1) {
-									attackEnemy = true;
+									hitEnemy = true;
 									
 									enemy.GetDamage((int)finalDamage, this, -1, critical, 0f, 0f, _swordSkill, knockbackPower);
 									
@@ -867,7 +867,7 @@ public class BelviriaElena : BelviriaUnit {
 							}
 							else if(distX > 0) {
 								if(this.transform.localScale.x <= -1) {
-									attackEnemy = true;
+									hitEnemy = true;
 									
 									enemy.GetDamage((int)finalDamage, this, -1, critical, 0f, 0f, _swordSkill, knockbackPower);
 									
@@ -882,7 +882,7 @@ public class BelviriaElena : BelviriaUnit {
 								float deltaX = this.transform.position.x - startShiftX;
 								deltaX = deltaX > 0 ? deltaX : -deltaX;
 								if(absX <= deltaX) {
-									attackEnemy = true;
+									hitEnemy = true;
 						
 									// Only cleavySlash and iceSlash deal damage here; iceSlash
 									// uses attack mode 2 and freezes for effectDuration. Any other
@@ -893,7 +893,7 @@ public class BelviriaElena : BelviriaUnit {
 											enemy.GetDamage((int)finalDamage, this, -1, critical, 0f, 0f, _swordSkill, 2.0f);
 										}
 										else if(_swordSkill.id == "iceSlash") {
-											enemy.GetDamage((int)finalDamage, this, 2, critical, 0f, 0f, _swordSkill, 2.0f);
+											enemy.GetDamage((int)finalDamage, this, DMG_WATER, critical, 0f, 0f, _swordSkill, 2.0f);
 											InflictFreeze(enemy, _swordSkill.effectDuration);
 										}
 									}
@@ -909,7 +909,7 @@ public class BelviriaElena : BelviriaUnit {
 			}
 		}
 		
-		if(attackEnemy) {
+		if(hitEnemy) {
 			// A landed critical or sharp bash extends the streak. Going past the stored
 			// MaxCritical saves it and checks an achievement key: a streak of 5 over a stored 4
 			// checks "crit5".
@@ -1100,7 +1100,7 @@ public class BelviriaElena : BelviriaUnit {
 	/// </summary>
 	private void ExecuteCurrentSkill() {
 		if(curCastSkill != null) {
-			BelviriaSkill belviriaSkill = ((Transform)gamePool.Spawn(curCastSkill.rootTransform)).gameObject.GetComponent<BelviriaSkill>();
+			BelviriaSkill belviriaSkill = gamePool.Spawn(curCastSkill.rootTransform).gameObject.GetComponent<BelviriaSkill>();
 			belviriaSkill.SetIconMode(false);
 			belviriaSkill.skillMode = 0;
 			
@@ -1194,7 +1194,7 @@ public class BelviriaElena : BelviriaUnit {
 				hpRegenElapsed += Time.deltaTime;
 				if(hpRegenElapsed >= hpRegenDelay) {
 					hpRegenElapsed = 0;
-					int HP = attributes[1].GetModifiedValue();
+					int HP = attributes[BelviriaAttribute.HP].GetModifiedValue();
 					curHP += (int)(HP * hpPercentage);
 					if(curHP > HP) {
 						curHP = HP;
@@ -1205,7 +1205,7 @@ public class BelviriaElena : BelviriaUnit {
 				mpRegenElapsed += Time.deltaTime;
 				if(mpRegenElapsed >= mpRegenDelay) {
 					mpRegenElapsed = 0;
-					int MP = attributes[2].GetModifiedValue();
+					int MP = attributes[BelviriaAttribute.MP].GetModifiedValue();
 					curMana += (int)(MP * mpPercentage);
 					if(curMana > MP) {
 						curMana = MP;
