@@ -80,7 +80,7 @@ public class BelviriaEnemy : BelviriaUnit {
 			aiMgr = GetComponent<BelviriaAIMgr>();
 		}
 		this.totalAttack = 1;
-		this.unitClan = 1;
+		this.unitClan = ENEMY;
 		this.blinkDelay = 0.2f;
 		if(playerUnit == null) {
 			playerUnit = BelviriaGamePlay.instance.elena;
@@ -101,20 +101,20 @@ public class BelviriaEnemy : BelviriaUnit {
 
 	protected virtual void InitDifficulty() {
 		int diff = BelviriaGameData.curMapDifficulty;
-		this.maxHP += (int)((float)this.maxHP * (float)diff * 0.5f);
+		this.maxHP += (int)((float)this.maxHP * diff * 0.5f);
 		this.additionalItemValue = (int)(20f * diff);
 		if(!BelviriaGameData.InAppPurchase) {
 			this.additionalItemValue += 25;
 		}
-		this.Exp += (int)((float)this.Exp * (float)diff * 0.5f);
-		this.attackPowers[1] += (int) ((float)this.attackPowers[1] * (float)diff);
-		this.attackPowers[2] += (int) ((float)this.attackPowers[2] * (float)diff * 1.2f);
-		this.attackPowers[3] += (int) ((float)this.attackPowers[3] * (float)diff * 1.5f);
+		this.Exp += (int)((float)this.Exp * diff * 0.5f);
+		this.attackPowers[SPLASH] += (int) ((float)this.attackPowers[SPLASH] * diff);
+		this.attackPowers[SPECIAL] += (int) ((float)this.attackPowers[SPECIAL] * diff * 1.2f);
+		this.attackPowers[CRITICAL] += (int) ((float)this.attackPowers[CRITICAL] * diff * 1.5f);
 		if(this.castDelay > 0) {
-			this.castDelay -= this.castDelay * (float)diff * 0.25f;
+			this.castDelay -= this.castDelay * diff * 0.25f;
 		}
 		if(BelviriaGameData.showLogs) {
-			Debug.Log("Game System : Spawned " + unitID + " - HP " + this.maxHP + ", Attack " + this.attackPowers[1]);
+			Debug.Log("Game System : Spawned " + unitID + " - HP " + this.maxHP + ", Attack " + this.attackPowers[SPLASH]);
 		}
 		
 	}
@@ -133,10 +133,10 @@ public class BelviriaEnemy : BelviriaUnit {
 
 	protected override void GetAbnormal(BelviriaAbnormal abnormal) {
 		base.GetAbnormal(abnormal);
-		if(abnormal.aType == 0) {
+		if(abnormal.aType == BelviriaAbnormal.FREEZE) {
 			this.CastBarFinish();
 			ResetSkillAttribute();
-		} else if(abnormal.aType == 2) {
+		} else if(abnormal.aType == BelviriaAbnormal.STUNNED) {
 			this.CastBarFinish();
 			ResetSkillAttribute();
 		}
@@ -189,8 +189,7 @@ public class BelviriaEnemy : BelviriaUnit {
 		castBar = gamePool.Spawn(BelviriaResource.instance.castBar.transform).GetComponent<BelviriaCastManager>();
 		Vector3 pos = this.transform.position;
 		pos.x += castBarOffset.x;
-		float ypos = this.colTarget.transform.position.y + 2f;
-		pos.y = ypos;
+		pos.y = this.colTarget.transform.position.y + 2f;
 		pos.z--;
 		castBar.Init(castDelay, pos, CastBarFinish);
 		BelviriaResource.instance.PlayCasting();
@@ -304,8 +303,7 @@ public class BelviriaEnemy : BelviriaUnit {
 		if(castBar != null) {
 			Vector3 pos = this.transform.position;
 			pos.x += castBarOffset.x;
-			float ypos = this.colTarget.transform.position.y + 4f;
-			pos.y = ypos;
+			pos.y = this.colTarget.transform.position.y + 4f;
 			pos.z--;
 			castBar.transform.position = pos;
 		}
@@ -363,8 +361,8 @@ public class BelviriaEnemy : BelviriaUnit {
 		if(playerUnit == null) {
 			playerUnit = BelviriaGamePlay.instance.elena;
 		}
-		float posx = playerUnit.transform.position.x - this.startPosition.x;
-		int scale = (posx > 0) ? -1 : 1;
+		float playerDistX = playerUnit.transform.position.x - this.startPosition.x;
+		int scale = (playerDistX > 0) ? -1 : 1;
 		this.sprite.transform.localScale = new Vector3(scale, 1, 1);
 		SetState(IDLE);
 		curStateFc = ManageIdle;
@@ -488,14 +486,14 @@ public class BelviriaEnemy : BelviriaUnit {
 			float dist = Mathf.Sqrt(distx*distx + disty*disty);
 			this.transform.Translate(Mathf.Cos(ang) * this.RunSpeed * Time.deltaTime, Mathf.Sin(ang) * this.RunSpeed * Time.deltaTime, 0);
 			distx = targetUnit.transform.position.x - this.transform.position.x;
-			dirx = (distx >= 0) ? distx : -distx;
+			float absDistX = (distx >= 0) ? distx : -distx;
 			float heightDist = (disty >= 0) ? disty : -disty;
 			if(distx >= 0) {
 				this.sprite.transform.localScale = new Vector3(-1, 1, 1);
 			} else {
 				this.sprite.transform.localScale = new Vector3(1, 1, 1);
 			}
-			if(dirx <= startAttackRange[attackCombo]) {
+			if(absDistX <= startAttackRange[attackCombo]) {
 				if(heightDist <= 1 || this.transform.position.y >= this.unitBound.y) {
 					ReachTarget();
 				}
@@ -542,9 +540,9 @@ public class BelviriaEnemy : BelviriaUnit {
 	}
 
 	protected virtual void AnimateAttack(float dist) {
-		float w = this.transform.localScale.x;
-		w = (w > 0) ? (1) : (-1);
-		this.transform.DOMoveX(this.transform.position.x + -w * (startAttackRange[attackCombo] + 2), 0.6f, false).SetEase(Ease.OutQuint);
+		float facing = this.transform.localScale.x;
+		facing = (facing > 0) ? 1 : -1;
+		this.transform.DOMoveX(this.transform.position.x + -facing * (startAttackRange[attackCombo] + 2), 0.6f, false).SetEase(Ease.OutQuint);
 	}
 	
 	protected override void ManageWait() {
@@ -572,10 +570,7 @@ public class BelviriaEnemy : BelviriaUnit {
 					if(distx < startAttackRange[attackCombo] && !targetUnit.isDied) {
 						if(heightDist <= 1 || this.transform.position.y >= this.unitBound.y) {
 							RandomAttack();
-							bool res =  true;
-							if(res) {
-								PrepareAttack();
-							}
+							PrepareAttack();
 						} else {
 							SetState(STEP_AWAY);
 						}
@@ -600,7 +595,7 @@ public class BelviriaEnemy : BelviriaUnit {
 				float distx = trg.colTarget.position.x - this.colTarget.position.x;
 				float heightDist = trg.colTarget.position.y - this.colTarget.position.y;
 				int randomCrit = Random.Range(0, 100);
-				bool crit = (randomCrit < 30) ? true : false;
+				bool crit = randomCrit < 30;
 				attackPower = this.attackPowers[this.attackCombo];
 				int damage = (int)Random.Range(attackPower * 0.75f, attackPower * 1.25f);
 				if(crit) {
