@@ -54,7 +54,7 @@ public class BelviriaAbnormal {
 	
 	public bool StayIdle;
 			
-	PathologicalGames.SpawnPool gp;
+	PathologicalGames.SpawnPool gamePool;
 	
 	public int aType = -1;
 		
@@ -80,14 +80,14 @@ public class BelviriaAbnormal {
 		unit.SetAbnormal(this);
 		
 		// The pool is looked up once and reused by later Init calls on the same object.
-		if(gp == null)
-			gp = PathologicalGames.PoolManager.Pools["Game"];
+		if(gamePool == null)
+			gamePool = PathologicalGames.PoolManager.Pools["Game"];
 		
 		switch(aType) {
 		case FREEZE:
 			Vector3 p = unit.transform.position;
 			p.z -= 0.5f;
-			animTransform = gp.Spawn(BelviriaResource.instance.E_Freeze.transform,p,Quaternion.identity);
+			animTransform = gamePool.Spawn(BelviriaResource.instance.E_Freeze.transform,p,Quaternion.identity);
 			anim = animTransform.GetComponent<tk2dSpriteAnimator>();
 			// A pooled animator can still carry the handler set by Finish; clearing it keeps the
 			// end of the freeze clip from despawning the effect.
@@ -102,10 +102,10 @@ public class BelviriaAbnormal {
 			aUpdate = ManageSlowed;
 			break;
 		case STUNNED:
-			Vector3 ps = unit.colTarget.position;
-			ps.y += 3;
-			ps.z -= 0.5f;
-			animTransform = gp.Spawn(BelviriaResource.instance.E_Stun.transform,ps,Quaternion.identity);
+			Vector3 stunPos = unit.colTarget.position;
+			stunPos.y += 3;
+			stunPos.z -= 0.5f;
+			animTransform = gamePool.Spawn(BelviriaResource.instance.E_Stun.transform,stunPos,Quaternion.identity);
 			anim = animTransform.GetComponent<tk2dSpriteAnimator>();
 			anim.Play();
 			aUpdate = ManageStunned;
@@ -270,7 +270,7 @@ public class BelviriaAbnormal {
 			case STUNNED:
 				if(anim != null && animTransform != null)
 				{
-					gp.Despawn(animTransform);
+					gamePool.Despawn(animTransform);
 					animTransform = null;
 					anim = null;
 				}
@@ -309,7 +309,7 @@ public class BelviriaAbnormal {
 	{
 		if(animTransform != null)
 		{
-			gp.Despawn(animTransform);
+			gamePool.Despawn(animTransform);
 			animTransform = null;
 			anim = null;	
 		}
@@ -387,7 +387,7 @@ public class BelviriaAbnormal {
 				cAbnormalElapsed = 0;
 				
 				if(target != null && !target.isDied)
-					target.GetDamage(damage, null, 6);
+					target.GetDamage(damage, null, BelviriaUnit.DMG_POISON);
 			}
 		}
 	}
@@ -426,7 +426,7 @@ public class BelviriaAbnormal {
 				if(target != null && !target.isDied)
 				{
 					BelviriaResource.instance.PlayShockedSound();
-					target.GetDamage(damage, caster, 4);
+					target.GetDamage(damage, caster, BelviriaUnit.DMG_TUNDHER);
 				}
 			}
 		}

@@ -76,14 +76,14 @@ public class BelviriaDamageMgr : MonoBehaviour
 			if(crit)
 			{
 				// Units of clan 0 get the EN prefabs.
-				if(unit.unitClan == 0)
+				if(unit.unitClan == BelviriaUnit.FRIEND)
 					curDamage = gamePool.Spawn(CRIT_EN_DAMAGE.transform).GetComponent<tk2dTextMesh>();
 				else
 					curDamage = gamePool.Spawn(CRIT_DAMAGE.transform).GetComponent<tk2dTextMesh>();
 			}
 			else
 			{
-				if(unit.unitClan == 0)
+				if(unit.unitClan == BelviriaUnit.FRIEND)
 					curDamage = gamePool.Spawn(NORMAL_EN_DAMAGE.transform).GetComponent<tk2dTextMesh>();
 				else
 					curDamage = gamePool.Spawn(NORMAL_DAMAGE.transform).GetComponent<tk2dTextMesh>();

@@ -35,9 +35,9 @@ public class BelviriaEffectMgr : MonoBehaviour
 
 
 
-		Transform pool = effect.transform;
+		Transform prefab = effect.transform;
 
-		curEffect = gamePool.Spawn(pool).GetComponent<BelviriaEffect>(); 
+		curEffect = gamePool.Spawn(prefab).GetComponent<BelviriaEffect>(); 
 
 		curEffect.gameObject.layer = 8;
 		curEffect.id = curEffect.name;
@@ -69,7 +69,7 @@ public class BelviriaEffectMgr : MonoBehaviour
 		curEffect.transform.localScale = scale;
 
 		curEffect.transform.position = pos;
-		curEffect.transform.rotation = pool.rotation;
+		curEffect.transform.rotation = prefab.rotation;
 
  
 
@@ -79,7 +79,7 @@ public class BelviriaEffectMgr : MonoBehaviour
 		
 		if(rotate)
 		{
-			curEffect.transform.rotation = Quaternion.Euler(0,0,(float)UnityEngine.Random.Range(0,360));	
+			curEffect.transform.rotation = Quaternion.Euler(0,0,UnityEngine.Random.Range(0,360));	
 		}
 
 		if(curEffect.animator != null)
