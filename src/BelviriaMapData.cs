@@ -29,39 +29,39 @@ public class BelviriaMapData {
 	
 	public static void Init (TextAsset xmlData) {
 		stageDataXML = XDocument.Parse (xmlData.text);
-		foreach (XElement el in stageDataXML.Descendants("Map")) {
+		foreach (XElement mapNode in stageDataXML.Descendants("Map")) {
 			BelviriaMapData map = new BelviriaMapData ();
-			map.Level = int.Parse (el.Attribute("level").Value);
-			map.id = el.Attribute ("id").Value;
-			map.mapName = el.Attribute ("name").Value;
-			string[] vals = el.Attribute ("pos").Value.Split (',');
+			map.Level = int.Parse (mapNode.Attribute("level").Value);
+			map.id = mapNode.Attribute ("id").Value;
+			map.mapName = mapNode.Attribute ("name").Value;
+			string[] vals = mapNode.Attribute ("pos").Value.Split (',');
 			map.pos = new Vector2 (float.Parse (vals[0], CultureInfo.InvariantCulture), float.Parse (vals[1], CultureInfo.InvariantCulture));
-			map.mode = el.Attribute ("mode").Value;
-			map.goldRatio = int.Parse (el.Attribute ("goldRatio").Value);
-			map.boss = el.Attribute ("boss").Value;
-			map.bgm = el.Attribute ("bgm").Value;
-			map.fog = el.Attribute ("fog").Value;
-			map.type = el.Attribute ("type").Value;
+			map.mode = mapNode.Attribute ("mode").Value;
+			map.goldRatio = int.Parse (mapNode.Attribute ("goldRatio").Value);
+			map.boss = mapNode.Attribute ("boss").Value;
+			map.bgm = mapNode.Attribute ("bgm").Value;
+			map.fog = mapNode.Attribute ("fog").Value;
+			map.type = mapNode.Attribute ("type").Value;
 			map.mapStage = new List<BelviriaGameStage>();
-			foreach (XElement el2 in el.Descendants ("Stage")) {
+			foreach (XElement stageNode in mapNode.Descendants ("Stage")) {
 			
 				BelviriaGameStage stage = new BelviriaGameStage ();
 				stage.mapData = map;
-				stage.stageID = el2.Attribute ("id").Value;
-				stage.maxMonster = int.Parse (el2.Attribute ("maxMonster").Value);
-				stage.maxSpawn = int.Parse (el2.Attribute ("maxSpawn").Value);
-				stage.storyID = el2.Attribute ("story").Value;
-				stage.openPortal = int.Parse (el2.Attribute ("openPortal").Value);
+				stage.stageID = stageNode.Attribute ("id").Value;
+				stage.maxMonster = int.Parse (stageNode.Attribute ("maxMonster").Value);
+				stage.maxSpawn = int.Parse (stageNode.Attribute ("maxSpawn").Value);
+				stage.storyID = stageNode.Attribute ("story").Value;
+				stage.openPortal = int.Parse (stageNode.Attribute ("openPortal").Value);
 				
 				stage.stageEnemy = new List<BelviriaGameSpawner>();
-				int cur = 0;
-				foreach (XElement el3 in el2.Descendants("Enemy")) {
+				int chanceTotal = 0;
+				foreach (XElement enemyNode in stageNode.Descendants("Enemy")) {
 					BelviriaGameSpawner gameSpawner = new BelviriaGameSpawner();
-					gameSpawner.enemyID = el3.Attribute ("id").Value;
-					gameSpawner.chance = cur + int.Parse (el3.Attribute ("chance").Value);
+					gameSpawner.enemyID = enemyNode.Attribute ("id").Value;
+					gameSpawner.chance = chanceTotal + int.Parse (enemyNode.Attribute ("chance").Value);
 					gameSpawner.stage = stage;
 					stage.stageEnemy.Add (gameSpawner);
-					cur = gameSpawner.chance;
+					chanceTotal = gameSpawner.chance;
 				}
 				
 				

@@ -38,15 +38,15 @@ using System.Collections.Generic;
 			statXMLData = XDocument.Parse(_statData.text);
 			
 			int count = 0;
-			IEnumerable<XElement> movementNodes = statXMLData.Descendants("Stats");
+			IEnumerable<XElement> statsNodes = statXMLData.Descendants("Stats");
 			
-			foreach (XElement node in movementNodes) {
-				IEnumerable<XElement> actionNodes = node.Descendants("Status");
+			foreach (XElement node in statsNodes) {
+				IEnumerable<XElement> statusNodes = node.Descendants("Status");
 				
-				foreach (XElement node2 in actionNodes) {
+				foreach (XElement statusNode in statusNodes) {
 					BelviriaStat curStat = new BelviriaStat(count);
-					curStat.name = node2.Attribute("name").Value;
-					curStat.desc = node2.Attribute("desc").Value;
+					curStat.name = statusNode.Attribute("name").Value;
+					curStat.desc = statusNode.Attribute("desc").Value;
 					curStat.baseValue = 1;
 					
 					curStat.minValue = 1;
