@@ -985,7 +985,7 @@ public class BelviriaElena : BelviriaUnit {
 		// Controller mode 0 uses the keyboard and returns before the footstep code. Otherwise the
 		// stick moves the unit along radians at RunSpeed per second: an angle of π gives cos −1,
 		// moving left and setting sprite scale 1.
-		if(BelviriaGameController.instance.controllerMode == 0) {
+		if(BelviriaGameController.instance.controllerMode == BelviriaGameController.KEYBOARD) {
 			ManageKeyboardRun();
 			return;
 		}

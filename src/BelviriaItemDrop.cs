@@ -93,8 +93,8 @@ public class BelviriaItemDrop : MonoBehaviour {
 		string indicatorType=string.Empty;
 		switch(type)
 		{
-		case BelviriaItemDrop.DIAMOND:	{	indicatorType="Diamond";}	break;
-		default:	{	indicatorType="Gold";	}	break;
+		case BelviriaItemDrop.DIAMOND:	{	indicatorType=BelviriaMiniMap.DIAMOND;}	break;
+		default:	{	indicatorType=BelviriaMiniMap.GOLD;	}	break;
 		}
 		BelviriaGamePlay.instance.miniMap.AddIndicator(gameObject, indicatorType);
 	}

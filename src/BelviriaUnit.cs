@@ -878,7 +878,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 		hitProtection = true;
 		hitProtectionElapsed = 0.0f;
 		
-		BelviriaGamePlay.instance.miniMap.AddIndicator(this.gameObject, "Lucy");
+		BelviriaGamePlay.instance.miniMap.AddIndicator(this.gameObject, BelviriaMiniMap.PLAYER);
 		
 		//PowUp Enemies
 		GameObject[] enemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
