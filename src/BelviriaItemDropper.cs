@@ -87,8 +87,8 @@ public class BelviriaItemDropper : MonoBehaviour {
 		}
 		if(gamePool.prefabPools.ContainsKey(CHOPPER.name))
 		{
-			List<Transform> slots=gamePool.prefabPools[CHOPPER.name].spawned;
-			value+=slots.Count;
+			List<Transform> drops=gamePool.prefabPools[CHOPPER.name].spawned;
+			value+=drops.Count;
 		}
 		return value;
 	}
@@ -119,23 +119,23 @@ public class BelviriaItemDropper : MonoBehaviour {
 
 		if(gamePool.prefabPools.ContainsKey(CHOPPER.name))
 		{
-			List<Transform> slots=gamePool.prefabPools[CHOPPER.name].spawned;
-			int count=slots.Count;
+			List<Transform> drops=gamePool.prefabPools[CHOPPER.name].spawned;
+			int count=drops.Count;
 			for(int i=0;i<count;i++)
 			{
-				BelviriaItemDrop slot=slots[i].GetComponent<BelviriaItemDrop>();
-				slot.Hide();
+				BelviriaItemDrop drop=drops[i].GetComponent<BelviriaItemDrop>();
+				drop.Hide();
 			}
 		}
 
 		if(gamePool.prefabPools.ContainsKey(DIAMOND.name))
 		{
-			List<Transform> slots=gamePool.prefabPools[DIAMOND.name].spawned;
-			int count=slots.Count;
+			List<Transform> drops=gamePool.prefabPools[DIAMOND.name].spawned;
+			int count=drops.Count;
 			for(int i=0;i<count;i++)
 			{
-				BelviriaItemDrop slot=slots[i].GetComponent<BelviriaItemDrop>();
-				slot.Hide();
+				BelviriaItemDrop drop=drops[i].GetComponent<BelviriaItemDrop>();
+				drop.Hide();
 			}
 		}
 	}
