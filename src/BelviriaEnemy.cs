@@ -483,7 +483,6 @@ public class BelviriaEnemy : BelviriaUnit {
 			float distx = targetx - this.transform.position.x;
 			float disty = targetUnit.colTarget.position.y - this.colTarget.position.y;
 			float ang = Mathf.Atan2(disty, distx);
-			float dist = Mathf.Sqrt(distx*distx + disty*disty);
 			this.transform.Translate(Mathf.Cos(ang) * this.RunSpeed * Time.deltaTime, Mathf.Sin(ang) * this.RunSpeed * Time.deltaTime, 0);
 			distx = targetUnit.transform.position.x - this.transform.position.x;
 			float absDistX = (distx >= 0) ? distx : -distx;

@@ -1038,7 +1038,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 			{
 				float knockbackMod = attackingUnit.transform.localScale.x * -1;
 				
-				if((!IsUsingSpecialSkill))
+				if(!IsUsingSpecialSkill)
 				{
 					scaleVector.x = knockbackMod;
 					transform.localScale = scaleVector;
@@ -1047,7 +1047,7 @@ public class BelviriaUnit : BelviriaMonoBehaviour {
 				float curStep = ATTACK_STEP;
 				if(unitMode == BOSS) curStep *= 0.5f;
 				
-				if((!IsUsingSpecialSkill) && attackMode < DMG_WATER)
+				if(!IsUsingSpecialSkill && attackMode < DMG_WATER)
 				{
 					float knockbackStep = knockbackMod * curStep;
 					Tween(transform.position.x + (knockbackStep * knockbackPower), 0.1f);
