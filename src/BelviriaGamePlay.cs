@@ -365,8 +365,8 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		elena.ResetUnit();
 		elena.Disable();
 		BelviriaGameData.IsInGamePlay = false;
-		GameObject gameObject = GameObject.Find("BelviriaPool");
-		Object.Destroy(gameObject.GetComponent<SpawnPool>());
+		GameObject poolObject = GameObject.Find("BelviriaPool");
+		Object.Destroy(poolObject.GetComponent<SpawnPool>());
 		Resources.UnloadUnusedAssets();
 	}
 
@@ -504,8 +504,8 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	private void RefreshHPMPBar()
 	{
-		int modifiedValue = elena.attributes[1].GetModifiedValue();
-		int modifiedValue2 = elena.attributes[2].GetModifiedValue();
+		int maxHP = elena.attributes[BelviriaAttribute.HP].GetModifiedValue();
+		int maxMana = elena.attributes[BelviriaAttribute.MP].GetModifiedValue();
 		int expToLevel = elena.ExpToLevel;
 		int curLevel = elena.Level;
 		if (lastCurLevel != curLevel)
@@ -530,13 +530,13 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		lastCurHP = elena.curHP;
 		lastCurMana = elena.curMana;
 		lastCurAdd = elena.Exp;
-		float num = (float)lastCurHP / (float)modifiedValue;
-		hpImg.fillAmount = num;
-		manaImg.fillAmount = (float)lastCurMana / (float)modifiedValue2;
-		addImg.fillAmount = (float)lastCurAdd / (float)expToLevel;
-		targetHPRatio = num;
+		float hpRatio = (float)lastCurHP / maxHP;
+		hpImg.fillAmount = hpRatio;
+		manaImg.fillAmount = (float)lastCurMana / maxMana;
+		addImg.fillAmount = (float)lastCurAdd / expToLevel;
+		targetHPRatio = hpRatio;
 		whiteHPAnimElapsed = 0f;
-		if (num <= 0.2f)
+		if (hpRatio <= 0.2f)
 		{
 			if (hpImg.color != redHP)
 			{
@@ -547,7 +547,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 				hpBarWhite.color = Color.white;
 			}
 		}
-		else if (num <= 0.4f)
+		else if (hpRatio <= 0.4f)
 		{
 			if (hpImg.color != yellowHP)
 			{
@@ -577,11 +577,11 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		instance.elena.TriggerCombo(instance.comboMgr.curCombo);
 		if (instance.comboMgr.curCombo % 50 == 0)
 		{
-			int num = instance.comboMgr.curCombo / 50 * 5;
-			int num2 = instance.comboMgr.curCombo / 50 * 2;
-			instance.elena.attributes[0].comboValue = num;
-			instance.elena.attributes[4].comboValue = num2;
-			instance.comboMgr.comboBonusText.text = "+" + num + " Damage\n+" + num2 + " Critical";
+			int damageBonus = instance.comboMgr.curCombo / 50 * 5;
+			int critBonus = instance.comboMgr.curCombo / 50 * 2;
+			instance.elena.attributes[BelviriaAttribute.ATK].comboValue = damageBonus;
+			instance.elena.attributes[BelviriaAttribute.CRIT].comboValue = critBonus;
+			instance.comboMgr.comboBonusText.text = "+" + damageBonus + " Damage\n+" + critBonus + " Critical";
 		}
 	}
 
@@ -591,8 +591,8 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		{
 			elena.swordSlash.HideParticle();
 		}
-		elena.attributes[0].comboValue = 0;
-		elena.attributes[4].comboValue = 0;
+		elena.attributes[BelviriaAttribute.ATK].comboValue = 0;
+		elena.attributes[BelviriaAttribute.CRIT].comboValue = 0;
 		comboMgr.comboBonusText.text = string.Empty;
 	}
 
@@ -694,7 +694,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		{
 			gameController.moveFingerIndex = evt.Finger.Index;
 		}
-		if (!(evt.Selection != null) || !gameController.IsEnable() || gameStory.IsActive())
+		if (evt.Selection == null || !gameController.IsEnable() || gameStory.IsActive())
 		{
 			return;
 		}
@@ -709,8 +709,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		else if (evt.Selection.name == "SkillBlock")
 		{
 			gameController.skillFingerIndex = evt.Finger.Index;
-			BelviriaSkillBlock component = evt.Selection.gameObject.GetComponent<BelviriaSkillBlock>();
-			curTouchSKill = component;
+			curTouchSKill = evt.Selection.gameObject.GetComponent<BelviriaSkillBlock>();
 			usingSkill = true;
 			lastRevolverPos = evt.Position;
 			touchSkillElapsed = 0f;
@@ -746,7 +745,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	public void UseResurrection()
 	{
-		if (!(curTouchSKill == null))
+		if (curTouchSKill != null)
 		{
 			BelviriaSkillData skillData = curTouchSKill.skillData;
 			abilityManager.UseItem(skillData.id, elena, skillData);
@@ -770,10 +769,10 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	public void StageSuccess()
 	{
-		string text = GetStringTime(minutes) + ":" + GetStringTime(second) + ":" + GetStringTime(miliseconds);
+		string lapTime = GetStringTime(minutes) + ":" + GetStringTime(second) + ":" + GetStringTime(miliseconds);
 		string timeStamp = GetStringTime(minutes) + string.Empty + GetStringTime(second) + string.Empty + GetStringTime(miliseconds);
-		int statiscticValue = (int)((float)goldObtained * 0.143f);
-		BelviriaResultController.core.Show(true, BelviriaGameData.curMapDifficulty, text, timeStamp, killCount, flinchCount, goldObtained, statiscticValue);
+		int statiscticValue = (int)(goldObtained * 0.143f);
+		BelviriaResultController.core.Show(true, BelviriaGameData.curMapDifficulty, lapTime, timeStamp, killCount, flinchCount, goldObtained, statiscticValue);
 		BelviriaServiceAnalytic.core.Log("Game_Clear");
 		elena.SetState("idle");
 		gamePaused = true;
@@ -786,10 +785,10 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		BelviriaDialogController.core.RemoveAllDialog();
 		IsGameEnded = true;
 		openResultElapsed = openResultDelay;
-		string text = GetStringTime(minutes) + ":" + GetStringTime(second) + ":" + GetStringTime(miliseconds);
+		string lapTime = GetStringTime(minutes) + ":" + GetStringTime(second) + ":" + GetStringTime(miliseconds);
 		string timeStamp = GetStringTime(minutes) + string.Empty + GetStringTime(second) + string.Empty + GetStringTime(miliseconds);
-		int statiscticValue = (int)((float)goldObtained * 0.143f);
-		BelviriaResultController.core.Show(false, BelviriaGameData.curMapDifficulty, text, timeStamp, killCount, flinchCount, goldObtained, statiscticValue);
+		int statiscticValue = (int)(goldObtained * 0.143f);
+		BelviriaResultController.core.Show(false, BelviriaGameData.curMapDifficulty, lapTime, timeStamp, killCount, flinchCount, goldObtained, statiscticValue);
 		BelviriaServiceAnalytic.core.Log("Game_Failed");
 		gamePaused = true;
 		unitPaused = true;
@@ -843,10 +842,10 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool isSpecialSkill = false;
 		if (curTouchSKill != null && curTouchSKill.skillData != null && curTouchSKill.skillData.category == "special")
 		{
-			flag = true;
+			isSpecialSkill = true;
 		}
 		if (!usingSkill || gameController.skillFingerIndex != evt.Finger.Index)
 		{
@@ -855,14 +854,14 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		usingSkill = false;
 		gameController.skillFingerIndex = -999;
 		Vector2 position = evt.Position;
-		float num = Mathf.Abs(position.x - lastRevolverPos.x) + Mathf.Abs(position.y - lastRevolverPos.y);
-		float num2 = ((!(position.x - lastRevolverPos.x > 0f)) ? 1 : (-1));
-		if (num >= minRangeToRotate)
+		float swipeDistance = Mathf.Abs(position.x - lastRevolverPos.x) + Mathf.Abs(position.y - lastRevolverPos.y);
+		float rotateDirection = (position.x - lastRevolverPos.x > 0f) ? -1 : 1;
+		if (swipeDistance >= minRangeToRotate)
 		{
-			gameController.RotateSkill(num2);
+			gameController.RotateSkill(rotateDirection);
 			return;
 		}
-		if (elena.isDied && !flag)
+		if (elena.isDied && !isSpecialSkill)
 		{
 			return;
 		}
@@ -885,14 +884,14 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 					int mana = skillData.mana;
 					if (elena.curMana >= mana)
 					{
-						bool flag2 = true;
+						bool skillUsed = true;
 						if (skillData.type == "Item")
 						{
 							if (skillData.count > 0)
 							{
 								if (skillData.category == "special")
 								{
-									flag2 = false;
+									skillUsed = false;
 								}
 								else
 								{
@@ -903,14 +902,14 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 							}
 							else
 							{
-								flag2 = false;
+								skillUsed = false;
 							}
 						}
 						else if (skillData.type == "Sword")
 						{
 							if (elena.GetState() == "attack")
 							{
-								flag2 = false;
+								skillUsed = false;
 							}
 							else
 							{
@@ -923,7 +922,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 						{
 							elena.UseSkill(skill);
 						}
-						if (flag2)
+						if (skillUsed)
 						{
 							elena.curMana -= mana;
 							gameController.CheckSkillUsage();
@@ -941,10 +940,10 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		damageMgr.Show(val, false, elena, 1);
 		BelviriaResource.instance.PlayHealSound();
 		elena.curHP += val;
-		int modifiedValue = elena.attributes[1].GetModifiedValue();
-		if (elena.curHP > modifiedValue)
+		int maxHP = elena.attributes[BelviriaAttribute.HP].GetModifiedValue();
+		if (elena.curHP > maxHP)
 		{
-			elena.curHP = modifiedValue;
+			elena.curHP = maxHP;
 		}
 	}
 
@@ -954,10 +953,10 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		damageMgr.Show(val, false, elena, 2);
 		BelviriaResource.instance.PlayHealSound();
 		elena.curMana += val;
-		int modifiedValue = elena.attributes[2].GetModifiedValue();
-		if (elena.curMana > modifiedValue)
+		int maxMana = elena.attributes[BelviriaAttribute.MP].GetModifiedValue();
+		if (elena.curMana > maxMana)
 		{
-			elena.curMana = modifiedValue;
+			elena.curMana = maxMana;
 		}
 		gameController.CheckSkillUsage();
 	}
@@ -975,19 +974,19 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		if (type != 1)
 		{
 			BelviriaResource.instance.PlaySE(BelviriaResource.instance.A_getItem);
-			int num = instance.gameMgr.goldRatio;
-			num += additionalValue;
+			int baseGold = instance.gameMgr.goldRatio;
+			baseGold += additionalValue;
 			if (type == 3)
 			{
-				num *= 2;
+				baseGold *= 2;
 			}
 			else if (type == 0)
 			{
-				num *= 3;
+				baseGold *= 3;
 			}
-			int num2 = (int)Random.Range((float)num * 0.4f, (float)num * 1.7f);
-			instance.damageMgr.Show(num2, false, instance.elena, 5);
-			instance.goldObtained += num2;
+			int gold = (int)Random.Range(baseGold * 0.4f, baseGold * 1.7f);
+			instance.damageMgr.Show(gold, false, instance.elena, 5);
+			instance.goldObtained += gold;
 		}
 		else if (type == 1)
 		{
@@ -1075,8 +1074,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 							if (checkItemDropElapsed >= checkItemDropDelay)
 							{
 								checkItemDropElapsed = 0f;
-								int num = itemDropper.CheckDroppedItemsLeft();
-								if (num == 0)
+								if (itemDropper.CheckDroppedItemsLeft() == 0)
 								{
 									Debug.Log("No Item Found on the Map!!");
 									openResultElapsed = openResultDelay;
@@ -1126,7 +1124,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	private void AnimateCamera()
 	{
-		float num = 0f;
+		float shakeY = 0f;
 		if (isShaking && shakeElapsed < shakeDelay)
 		{
 			shakeElapsed += Time.deltaTime;
@@ -1136,7 +1134,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 				if (shakeInElapsed >= shakeInDelay)
 				{
 					shakeInElapsed = 0f;
-					num = lastCameraPos.y + (float)Random.Range(1, 1);
+					shakeY = lastCameraPos.y + Random.Range(1, 1);
 				}
 			}
 			if (shakeElapsed >= shakeDelay)
@@ -1149,18 +1147,18 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		{
 			Vector3 position = elena.transform.position;
 			position.z = gameCameraZ;
-			if (num == 0f)
+			if (shakeY == 0f)
 			{
 				position.y += 4f;
 			}
 			else
 			{
-				position.y = num;
+				position.y = shakeY;
 			}
 			gameCamera.transform.position = Vector3.Slerp(gameCamera.transform.position, position, 5f * Time.deltaTime);
 			cameraPosBuffer = gameCamera.transform.position;
 			cameraPosBuffer.x = Mathf.Clamp(cameraPosBuffer.x, mapBoundLeft, mapBoundRight);
-			cameraPosBuffer.y = num;
+			cameraPosBuffer.y = shakeY;
 			gameCamera.transform.position = cameraPosBuffer;
 		}
 		cameraPosBuffer.x = gameCamera.transform.position.x * 0.25f;
@@ -1182,7 +1180,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	private void CheckPortal(bool forceTeleport = false)
 	{
-		if (!(elena.transform.position.x < 43.7f) && elena.transform.localScale.x <= -1f && !(elena.GetState() != "run"))
+		if (!(elena.transform.position.x < 43.7f) && elena.transform.localScale.x <= -1f && elena.GetState() == "run")
 		{
 			if (forceTeleport)
 			{
@@ -1225,7 +1223,7 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 
 	public static void ShowUI()
 	{
-		if (!(instance == null))
+		if (instance != null)
 		{
 			instance.topUIContainer.SetActive(true);
 			instance.gameController.ShowController();
