@@ -17,8 +17,8 @@ public class BelviriaAbilityManager {
 		
 		// The elixir's 99999 means "all": the amount is capped at the maximum so the number
 		// shown is the one healed at most.
-		int hp = Mathf.Min(skillData.initialValue, elena.attributes[1].GetModifiedValue());
-		int mana = Mathf.Min(skillData.initialValue, elena.attributes[2].GetModifiedValue());
+		int hp = Mathf.Min(skillData.initialValue, elena.attributes[BelviriaAttribute.HP].GetModifiedValue());
+		int mana = Mathf.Min(skillData.initialValue, elena.attributes[BelviriaAttribute.MP].GetModifiedValue());
 		
 		switch(id) {
 		case "healthPotion":

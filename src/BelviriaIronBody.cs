@@ -11,8 +11,8 @@ public class BelviriaIronBody : BelviriaSkill
 		IsActive = true;
 		caster = unit;
 		
-		curDamage = (int)(baseSkill.skillData.curDamage*0.01*caster.attributes[3].GetModifiedValue());
-		caster.attributes[3].buffValue += curDamage;
+		curDamage = (int)(baseSkill.skillData.curDamage*0.01*caster.attributes[BelviriaAttribute.DEF].GetModifiedValue());
+		caster.attributes[BelviriaAttribute.DEF].buffValue += curDamage;
 		
 		Vector3 initPos = unit.transform.position;
 		initPos.z -= 1;
@@ -41,7 +41,7 @@ public class BelviriaIronBody : BelviriaSkill
 					{
 						IsActive = false;
 						gamePool.Despawn(transform);
-						caster.attributes[3].buffValue -= curDamage;
+						caster.attributes[BelviriaAttribute.DEF].buffValue -= curDamage;
 					}
 				}
 			}

@@ -10,9 +10,9 @@ public class BelviriaPowerThrust : BelviriaSkill
 		skillDuration = baseSkill.skillData.effectDuration;
 		IsActive = true;
 		caster = unit;
-		curDamage = (int)(baseSkill.skillData.curDamage*0.01*caster.attributes[0].baseValue);
+		curDamage = (int)(baseSkill.skillData.curDamage*0.01*caster.attributes[BelviriaAttribute.ATK].baseValue);
 		
-		caster.attributes[0].buffValue += curDamage;
+		caster.attributes[BelviriaAttribute.ATK].buffValue += curDamage;
 		
 		Vector3 initPos = unit.transform.position;
 		initPos.z -= 1;
@@ -41,7 +41,7 @@ public class BelviriaPowerThrust : BelviriaSkill
 					{
 						IsActive = false;
 						gamePool.Despawn(transform);
-						caster.attributes[0].buffValue -= curDamage;
+						caster.attributes[BelviriaAttribute.ATK].buffValue -= curDamage;
 					}
 				}
 			}

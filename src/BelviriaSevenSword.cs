@@ -235,7 +235,7 @@ public class BelviriaSevenSword : BelviriaSkill
 		GameObject[] enemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
 		int count = enemyObjects.Length;
 		
-		bool isdieded = false;
+		bool foundEnemy = false;
 		for(int objCtr = 0; objCtr < count; objCtr++)
 		{
 				GameObject eachEnemy = enemyObjects[objCtr];
@@ -246,13 +246,13 @@ public class BelviriaSevenSword : BelviriaSkill
 					xDist = xDist > 0 ? xDist : -xDist;
 					if(!unit.isDied && !unit.hitProtection && xDist <= 23f)
 					{
-						isdieded = true;
+						foundEnemy = true;
 						DoDamage(unit);
 					}
 				}
 		}
 		
-		if(isdieded)
+		if(foundEnemy)
 		{
 			AfterDoDamage();
 		}
@@ -327,8 +327,8 @@ public class BelviriaSevenSword : BelviriaSkill
 		BelviriaResource.instance.PlayElenaSevenSword();
 				
 		baseSkill.skillData.InitDamage();
-		curDamage = (int)(baseSkill.skillData.curDamage * 0.01 * unit.attributes[0].GetModifiedValue());
-		curDamage += (int)(((float)unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
+		curDamage = (int)(baseSkill.skillData.curDamage * 0.01 * unit.attributes[BelviriaAttribute.ATK].GetModifiedValue());
+		curDamage += (int)((unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
 
 		unit.IsUsingSkill = true;
 		unit.attackCombo = 0;			

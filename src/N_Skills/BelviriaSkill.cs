@@ -319,7 +319,7 @@ public	const int SKILL_ENEMY = 1;  // Aimed/Used to ennemy characters (ie: monst
 			BelviriaUnit target = BelviriaGamePlay.instance.elena;
 			
 			if (target!= null && target.isDied == false) {
-				if (target.unitClan == 0) {
+				if (target.unitClan == BelviriaUnit.FRIEND) {
 					int xDist, yDist, distance;
 					
 					xDist = (int)(target.colTarget.position.x - transform.position.x);
