@@ -16,7 +16,7 @@ public class BelviriaFireBall : BelviriaSkill {
 		base.Execute(unit, baseSkill);
 		
 		speed = 50;
-		if(skillMode == 0)
+		if(skillMode == SKILL_FRIEND)
 			baseSkill.skillData.InitDamage();
 		else
 			baseSkill.skillData.InitDamage(Level);
@@ -110,6 +110,6 @@ public class BelviriaFireBall : BelviriaSkill {
 	public override void DoDamage(BelviriaUnit unit)
 	{
 		int damage = (int)Random.Range(curDamage*0.75f, curDamage*1.25f);
-		unit.GetDamage(damage, caster, 1, false, 0f, 0f, null, 0);
+		unit.GetDamage(damage, caster, BelviriaUnit.DMG_FIRE, false, 0f, 0f, null, 0);
 	}
 }

@@ -12,7 +12,7 @@ public class BelviriaFrostVortex : BelviriaSkill {
 	public override void Execute(BelviriaUnit unit, BelviriaSkill baseSkill)
 	{
 		base.Execute(unit, baseSkill);
-		if(skillMode == 0)
+		if(skillMode == SKILL_FRIEND)
 			baseSkill.skillData.InitDamage();
 		else
 			baseSkill.skillData.InitDamage(Level);
@@ -94,6 +94,6 @@ public class BelviriaFrostVortex : BelviriaSkill {
 	{
 		int damage = (int)Random.Range(curDamage*0.75f, curDamage*1.25f);
 		caster.attackCombo = 10;
-		unit.GetDamage(damage, caster, 2, false, 0f, 0f, skillData, 0);
+		unit.GetDamage(damage, caster, BelviriaUnit.DMG_WATER, false, 0f, 0f, skillData, 0);
 	}
 }

@@ -19,7 +19,7 @@ public class BelviriaHurricane : BelviriaSkill {
 	public override void Execute(BelviriaUnit unit, BelviriaSkill baseSkill)
 	{
 		base.Execute(unit, baseSkill);
-		if(skillMode == 0)
+		if(skillMode == SKILL_FRIEND)
 			baseSkill.skillData.InitDamage();
 		else
 			baseSkill.skillData.InitDamage(Level);
@@ -115,10 +115,10 @@ public class BelviriaHurricane : BelviriaSkill {
 	public override void DoDamage(BelviriaUnit unit)
 	{
 		int damage = (int)Random.Range(curDamage*0.75f, curDamage*1.25f);
-		unit.GetDamage(damage, caster, 4, false, 0f, 0f, null, 0);
+		unit.GetDamage(damage, caster, BelviriaUnit.DMG_TUNDHER, false, 0f, 0f, null, 0);
 		if(unit.abnormalStatus != null)
 		{	
-			if(unit.abnormalStatus.aType == 12)
+			if(unit.abnormalStatus.aType == BelviriaAbnormal.SHOCKED)
 			{
 				unit.abnormalStatus.ResetDuration();
 			}

@@ -30,7 +30,7 @@ public class BelviriaSeismicStrain : BelviriaSkill
 	public override void Execute(BelviriaUnit unit, BelviriaSkill baseSkill)
 	{
 		base.Execute(unit, baseSkill);
-		if(skillMode == 0)
+		if(skillMode == SKILL_FRIEND)
 		{
 			baseSkill.skillData.InitDamage();
 		}
@@ -40,8 +40,8 @@ public class BelviriaSeismicStrain : BelviriaSkill
 		}
 		skillData = baseSkill.skillData;
 		curDamage = baseSkill.skillData.curDamage; 
-		if(skillMode == 0)
-			curDamage += (int)(((float)unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
+		if(skillMode == SKILL_FRIEND)
+			curDamage += (int)((unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
 		
 		
 		targetRadius = 2f;
@@ -153,17 +153,17 @@ public class BelviriaSeismicStrain : BelviriaSkill
 	public override void DoDamage(BelviriaUnit unit)
 	{
 		int damageAmount = (int)Random.Range(curDamage * 0.75f, curDamage * 1.25f);
-		if(skillMode == 1)
+		if(skillMode == SKILL_ENEMY)
 			damageAmount = (int)(damageAmount * 0.20f);
 		
-		unit.GetDamage(damageAmount, caster, 5, false, 0f, 0f);
+		unit.GetDamage(damageAmount, caster, BelviriaUnit.DMG_EARTH, false, 0f, 0f);
 
 		int prob = Random.Range(0, 100);
 		
 		if(prob > 30) return;
 		if(unit.abnormalStatus != null) 
 		{
-			if(unit.abnormalStatus.aType == 2) return;
+			if(unit.abnormalStatus.aType == BelviriaAbnormal.STUNNED) return;
 		}
 		else
 		{

@@ -26,7 +26,7 @@ public class BelviriaWindCutter : BelviriaSkill {
 		if(appearanceSound != null)
 			BelviriaRootController.instance.GetComponent<AudioSource>().PlayOneShot(appearanceSound);
 			
-		if(skillMode == 0)
+		if(skillMode == SKILL_FRIEND)
 		{
 			baseSkill.skillData.InitDamage();
 		}
@@ -36,7 +36,7 @@ public class BelviriaWindCutter : BelviriaSkill {
 		}
 		skillData = baseSkill.skillData;
 		curDamage = baseSkill.skillData.curDamage; 
-		curDamage += (int)(((float)unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
+		curDamage += (int)((unit.forceMasteryPercentageDamage * 0.01f) * curDamage);
 
 
 		targetRadius = 2f;
@@ -111,7 +111,7 @@ public class BelviriaWindCutter : BelviriaSkill {
 	{
 		int damageAmount = (int)Random.Range(curDamage * 0.75f, curDamage * 1.25f);
 		caster.attackCombo = 1;
-		unit.GetDamage(damageAmount, caster, 3, false, 0, 0, skillData);
+		unit.GetDamage(damageAmount, caster, BelviriaUnit.DMG_WIND, false, 0, 0, skillData);
 	}
 	
 	protected override void AfterDoDamage()
