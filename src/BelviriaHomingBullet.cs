@@ -60,9 +60,9 @@ public class BelviriaHomingBullet : BelviriaBullet {
 			posX = target.colTarget.position.x - transform.position.x;
 			posY = target.colTarget.position.y - transform.position.y;
 		
-			float tan = Mathf.Atan2(posY, posX) * 180 / Mathf.PI;
+			float angle = Mathf.Atan2(posY, posX) * 180 / Mathf.PI;
 		
-			rotation.z = Mathf.LerpAngle(rotation.z, tan, homingSpeed * Time.deltaTime);
+			rotation.z = Mathf.LerpAngle(rotation.z, angle, homingSpeed * Time.deltaTime);
 		
 			transform.eulerAngles = rotation;
 		}

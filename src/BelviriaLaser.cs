@@ -194,11 +194,11 @@ public class BelviriaLaser : MonoBehaviour {
 		if(target.hitProtection==true)
 			return;
 
-		Bounds b1 = GetComponent<Renderer>().bounds;
-		b1.Expand(new Vector3(0f,0f,10f));
-		Bounds b2 = target.GetComponent<Renderer>().bounds;
-		b2.Expand(new Vector3(0f,0f,10f));
-		if(b1.Intersects(b2) )
+		Bounds laserBounds = GetComponent<Renderer>().bounds;
+		laserBounds.Expand(new Vector3(0f,0f,10f));
+		Bounds targetBounds = target.GetComponent<Renderer>().bounds;
+		targetBounds.Expand(new Vector3(0f,0f,10f));
+		if(laserBounds.Intersects(targetBounds) )
 		{
 			target.GetDamage(power, owner, -1);
 		}

@@ -35,9 +35,9 @@ public class BelviriaSinWaveBullet : BelviriaBullet {
 	protected override void GetDamage ()
 	{
 		if(inflictAbnormal == true) {
-			int get = Random.Range((int)(damage * 0.75f), (int)(damage * 1.25f));
+			int hitDamage = Random.Range((int)(damage * 0.75f), (int)(damage * 1.25f));
 			
-			target.GetDamage(get, owner, 2, false, 0, 0f, null, 0);
+			target.GetDamage(hitDamage, owner, BelviriaUnit.DMG_WATER, false, 0, 0f, null, 0);
 		} else {
 			base.GetDamage ();
 		}
