@@ -729,11 +729,11 @@ public class BelviriaGamePlay : BelviriaMonoBehaviour
 		int i = 0;
 		for (int count = gameController.skillBlocks.Count; i < count; i++)
 		{
-			BelviriaSkillBlock belviriaSkillBlock = gameController.skillBlocks[i];
-			if (belviriaSkillBlock != null && belviriaSkillBlock.skillData != null && belviriaSkillBlock.skillData.category == "special")
+			BelviriaSkillBlock skillBlock = gameController.skillBlocks[i];
+			if (skillBlock != null && skillBlock.skillData != null && skillBlock.skillData.category == "special")
 			{
-				curTouchSKill = belviriaSkillBlock;
-				if (belviriaSkillBlock.skillData.count > 0)
+				curTouchSKill = skillBlock;
+				if (skillBlock.skillData.count > 0)
 				{
 					return true;
 				}

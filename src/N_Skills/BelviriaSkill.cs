@@ -233,12 +233,12 @@ public	const int SKILL_ENEMY = 1;  // Aimed/Used to ennemy characters (ie: monst
 			int enemyLength = allEnemy.Length;
 
 			for (int i = 0; i < enemyLength; i++) {
-				BelviriaUnit targets = allEnemy[i].GetComponent<BelviriaUnit>();
+				BelviriaUnit enemy = allEnemy[i].GetComponent<BelviriaUnit>();
 				
-				if (targets == null || targets.isDied == true || targets.hitProtection == true) {
+				if (enemy == null || enemy.isDied == true || enemy.hitProtection == true) {
 					continue;
 				}
-				if (targets == triggerTarget) {
+				if (enemy == triggerTarget) {
 					continue;
 				}
 
@@ -246,13 +246,13 @@ public	const int SKILL_ENEMY = 1;  // Aimed/Used to ennemy characters (ie: monst
 				
 				
 				
-				xDist = (int)(targets.colTarget.position.x - currentTargetPoint.x);
-				yDist = (int)(targets.colTarget.position.y - currentTargetPoint.y);
+				xDist = (int)(enemy.colTarget.position.x - currentTargetPoint.x);
+				yDist = (int)(enemy.colTarget.position.y - currentTargetPoint.y);
 				distance = (int)Mathf.Sqrt((xDist*xDist) + (yDist*yDist));
 				
 				if (distance <= area) {
 					foundEnemy = true;
-					DoDamage (targets);
+					DoDamage (enemy);
 				}
 			}
 		} else {
