@@ -163,7 +163,7 @@ public class BelviriaGameData {
 	{
 		float aspectRatio = ASPECT_RATIO;
 
-		float curAspectRatio = ((float)Screen.width / (float)Screen.height);
+		float curAspectRatio = ((float)Screen.width / Screen.height);
 
 		unitScaleRatio = aspectRatio / curAspectRatio;
 		return unitScaleRatio;
@@ -180,68 +180,68 @@ public class BelviriaGameData {
 
 	public static int GetCurEXP(int level)
 	{
-		return (int)((float)GAME_WIDTH + (GetEvaluate(level) * MAX_EXP_LEVEL));
+		return (int)(START_EXP_LEVEL + (GetEvaluate(level) * MAX_EXP_LEVEL));
 	}
 
 	//Evaluate current max attack according to level
 	public static int GetCurAttack(int level)
 	{
-		return (int)((float)ATTACK + (GetEvaluate(level) * ADD_ATTACK));
+		return (int)(ATTACK + (GetEvaluate(level) * ADD_ATTACK));
 	}
 
 	//Evaluate current critchance according to level
 	public static int GetCurCrit(int level)
 	{
-		return (int)((float)CRIT + (GetEvaluate(level) * ADD_CRIT));
+		return (int)(CRIT + (GetEvaluate(level) * ADD_CRIT));
 	}
 	//Evaluate current max defense according to level
 	public static int GetCurDef(int level)
 	{
-		return (int)((float)DEF + (GetEvaluate(level) * ADD_DEF));
+		return (int)(DEF + (GetEvaluate(level) * ADD_DEF));
 	}
 	//Evaluate current max hitpoints according to level
 	public static int GetCurHP(int level)
 	{
-		return (int)((float)HP + (GetEvaluate(level) * ADD_HP));
+		return (int)(HP + (GetEvaluate(level) * ADD_HP));
 	}
 	//Evaluate current max mana according to level
 	public static int GetCurMana(int level)
 	{
-		return (int)((float)MANA + (GetEvaluate(level) * ADD_MANA));
+		return (int)(MANA + (GetEvaluate(level) * ADD_MANA));
 	}
 	//Evaluate current obtained exp from enemy according to stage level
 	public static int GetCurObtainedExp(int stageLevel)
 	{
-		return (int)((float)STAGE_EXP + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * ADD_STAGE_EXP));
+		return (int)(STAGE_EXP + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * ADD_STAGE_EXP));
 	}
 	//Evaluate current enemy's hitpoints according to stage level
 	public static int GetCurEnemyHP(int stageLevel)
 	{
-		return (int)((float)EN_HP + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * EN_ADD_HP));
+		return (int)(EN_HP + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * EN_ADD_HP));
 	}
 	//Evaluate current enemy's attack according to stage level
 	public static int GetCurEnemyAttack(int stageLevel)
 	{
-		return (int)((float)EN_ATTACK + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * EN_ADD_ATTACK));
+		return (int)(EN_ATTACK + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * EN_ADD_ATTACK));
 	}
 	//Evaluate current obtained Gold from enemy according to stage level
 	public static int GetCurObtainedGold(int stageLevel)
 	{
-		return (int)((float)GOLD + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * ADD_GOLD));
+		return (int)(GOLD + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * ADD_GOLD));
 	}
 	//Evaluate current rate of getting Silver from enemy according to stage level
 	public static float GetCurObtainedSilverPercent(int stageLevel)
 	{
-		return SILVER_DROP_CHANCE + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * ADD_SILVER_CHANCE);
+		return SILVER_DROP_CHANCE + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * ADD_SILVER_CHANCE);
 	}
 	//Evaluate current rate of getting SGold from enemy according to stage level
 	public static float GetCurObtainedSGoldPercent(int stageLevel)
 	{
-		return SGOLD_DROP_CHANCE + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / (float)MAX_STAGE) * ADD_SGOLD_CHANCE);
+		return SGOLD_DROP_CHANCE + (BelviriaGlobalData.core.expTable.Evaluate((float)stageLevel / MAX_STAGE) * ADD_SGOLD_CHANCE);
 	}
 
 	private static float GetEvaluate(int level)
 	{
-		return (BelviriaGlobalData.core.expTable.Evaluate((float)level / (float)MAX_LEVEL));
+		return (BelviriaGlobalData.core.expTable.Evaluate((float)level / MAX_LEVEL));
 	}
 }
