@@ -109,8 +109,8 @@ public class BelviriaGameController : MonoBehaviour {
 			var sblock = skillBlocks[i];
 			if(sblock!=null){
 				var ssdata = sblock.skillData;
-				var sc = sblock.skill;
-				if(ssdata!=null && sc!=null){
+				var skill = sblock.skill;
+				if(ssdata!=null && skill!=null){
 					if(ssdata.type!="Item" && !sblock.Silenced){
 						if(ssdata.mana> player.curMana){
 							sblock.DisableSkill();
@@ -134,8 +134,8 @@ public class BelviriaGameController : MonoBehaviour {
 			var sblock = skillBlocks[i];
 			if(sblock!=null){
 				var ssdata = sblock.skillData;
-				var sc = sblock.skill;
-				if(ssdata!=null && sc!=null){
+				var skill = sblock.skill;
+				if(ssdata!=null && skill!=null){
 					if(ssdata.type!="Item"){
 						sblock.SetSilence(cond);
 					}
@@ -166,7 +166,7 @@ public class BelviriaGameController : MonoBehaviour {
 				
 				startAngle +=angleOffset;
 
-				BelviriaSkillBlock skillB = NGUITools.AddChild(controllerUI,skillBlock.gameObject).GetComponent<BelviriaSkillBlock>() as BelviriaSkillBlock;
+				BelviriaSkillBlock skillB = NGUITools.AddChild(controllerUI,skillBlock.gameObject).GetComponent<BelviriaSkillBlock>();
 				skillB.transform.localPosition = skillBlockPos;
 				skillB.name = "SkillBlock";
 				skillB.transform.localScale = Vector3.one;
@@ -353,13 +353,13 @@ public class BelviriaGameController : MonoBehaviour {
 				Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(evt.Position.x,evt.Position.y,1));
 				p.z = 0f;
 
-				float distanceY = (p.x - controllerPos.x);
-				float distanceX = (p.y - controllerPos.y);
-				float r = Mathf.Round(Mathf.Sqrt(distanceY * distanceY + distanceX * distanceX));
+				float offsetX = (p.x - controllerPos.x);
+				float offsetY = (p.y - controllerPos.y);
+				float r = Mathf.Round(Mathf.Sqrt(offsetX * offsetX + offsetY * offsetY));
 
 				
-				this.distanceX = distanceY;
-				radians = Mathf.Atan2(distanceX,distanceY);
+				this.distanceX = offsetX;
+				radians = Mathf.Atan2(offsetY,offsetX);
 
 			
 				p.x = controllerPos.x + Mathf.Cos(radians) * unitLimitMovement;
@@ -380,12 +380,12 @@ public class BelviriaGameController : MonoBehaviour {
 		Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(evt.Position.x,evt.Position.y,1));
 		p.z = 0f;
 
-		float distanceY = (p.x - controllerPos.x);
-		float distanceX = (p.y - controllerPos.y);
-		float r = Mathf.Round(Mathf.Sqrt(distanceY * distanceY + distanceX * distanceX));
+		float offsetX = (p.x - controllerPos.x);
+		float offsetY = (p.y - controllerPos.y);
+		float r = Mathf.Round(Mathf.Sqrt(offsetX * offsetX + offsetY * offsetY));
 
-		this.distanceX = distanceY;
-		radians = Mathf.Atan2(distanceX,distanceY);
+		this.distanceX = offsetX;
+		radians = Mathf.Atan2(offsetY,offsetX);
 
 		if(r <= unitLimitMovement){
 			dragPos.x = p.x;
