@@ -222,7 +222,7 @@ public class BelviriaUserData
 	{
 		if(PlayerPrefs.HasKey(charName))
 		{
-			language = (int)PlayerPrefs.GetInt("g61723ey2");
+			language = PlayerPrefs.GetInt("g61723ey2");
 			muteBGM = PlayerPrefs.GetInt("j8d2qh38rh") == 1? false: true;
 			muteSfx = PlayerPrefs.GetInt("h78fh182he") == 1? false: true;
 			showEffect = PlayerPrefs.GetInt("h7812eh1e") == 1? true: false;
@@ -323,11 +323,11 @@ public class BelviriaUserData
 		string[] split = s.Split(',');
 		for(int i = 0, c = split.Length; i < c; ++i)
 		{
-			string[] split2 = split[i].Split(':');
-			BelviriaSkillData sk = BelviriaSkill.GetSkillData(split2[0]);
+			string[] fields = split[i].Split(':');
+			BelviriaSkillData sk = BelviriaSkill.GetSkillData(fields[0]);
 			if(sk != null)
 			{
-				sk.Level = int.Parse(split2[1]);
+				sk.Level = int.Parse(fields[1]);
 			}
 		}
 	}
@@ -398,11 +398,11 @@ public class BelviriaUserData
 		string[] split = s.Split(',');
 		for(int i = 0, c = split.Length; i < c; ++i)
 		{
-			string[] split2 = split[i].Split(':');
-			BelviriaSkillData sk = BelviriaSkill.GetSkillData(split2[0]);
+			string[] fields = split[i].Split(':');
+			BelviriaSkillData sk = BelviriaSkill.GetSkillData(fields[0]);
 			if(sk != null)
 			{
-				sk.count = int.Parse(split2[1]);
+				sk.count = int.Parse(fields[1]);
 			}
 		}
 	}
@@ -493,12 +493,12 @@ public class BelviriaUserData
 		string[] split = s.Split(',');
 		for(int i = 0, c = split.Length; i < c; ++i)
 		{	
-			string[] split2 = split[i].Split(':');			
-			BelviriaAchievementData ad = BelviriaAchievementData.GetAchievementData(split2[0]);
+			string[] fields = split[i].Split(':');			
+			BelviriaAchievementData ad = BelviriaAchievementData.GetAchievementData(fields[0]);
 			if(ad != null)
 			{
-				ad.currentValue = int.Parse(split2[1]);
-				ad.collected = bool.Parse(split2[2]);
+				ad.currentValue = int.Parse(fields[1]);
+				ad.collected = bool.Parse(fields[2]);
 			}
 		}
 	}
@@ -519,11 +519,11 @@ public class BelviriaUserData
 		int c = split.Length;
 		for(int i = 0; i < c; ++i)
 		{
-			string[] split2 = split[i].Split(':');
-			BelviriaSkillData sk = BelviriaSkill.GetSkillData(split2[0]);
+			string[] fields = split[i].Split(':');
+			BelviriaSkillData sk = BelviriaSkill.GetSkillData(fields[0]);
 			if(sk != null)
 			{
-				sk.count = int.Parse(split2[1]);
+				sk.count = int.Parse(fields[1]);
 			}
 		}
 		
@@ -557,11 +557,11 @@ public class BelviriaUserData
 		c = split.Length;
 		for(int i = 0; i < c; ++i)
 		{
-			string[] split2 = split[i].Split(':');
-			BelviriaSkillData sk = BelviriaSkill.GetSkillData(split2[0]);
+			string[] fields = split[i].Split(':');
+			BelviriaSkillData sk = BelviriaSkill.GetSkillData(fields[0]);
 			if(sk != null)
 			{
-				sk.Level = int.Parse(split2[1]);
+				sk.Level = int.Parse(fields[1]);
 			}
 		}
 		
