@@ -32,7 +32,7 @@ public class BelviriaResource : MonoBehaviour {
 	}
 
 	public BelviriaElena SpawnElena(bool persistent) {
-		BelviriaElena elena = Instantiate(elenaPrefab) as BelviriaElena;
+		BelviriaElena elena = Instantiate(elenaPrefab);
 		elena.name = elenaPrefab.name;
 		if(persistent) {
 			DontDestroyOnLoad(elena.gameObject);

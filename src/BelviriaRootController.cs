@@ -45,7 +45,7 @@ public class BelviriaRootController : BelviriaMonoBehaviour {
 	/// been loaded.
 	/// </summary>
 	void Init() {
-		BelviriaUserData u = new BelviriaUserData();
+		BelviriaUserData userData = new BelviriaUserData();
     	BelviriaChatStory.InitStoryChatData(chatDialogXML);
 		BelviriaMapData.Init(gameMapXML);
 		BelviriaStat.Init(gameDataXML);
@@ -53,7 +53,7 @@ public class BelviriaRootController : BelviriaMonoBehaviour {
 		BelviriaSkill.Init(gameSkillXML);
 		BelviriaItem.Init(gameItemXML);
 		BelviriaAchievementData.Init(gameAchievementXML);
-    	u.Init();
+    	userData.Init();
 	}
 
 	float frameFreq = 30f;
@@ -62,7 +62,7 @@ public class BelviriaRootController : BelviriaMonoBehaviour {
 
 		// The overlay is created once and kept across loads, so the same object spans every
 		// transition; it starts inactive.
-		loadingGO = Instantiate(loadingSprite, new Vector3(0.5f, 0.5f, 11.0f), Quaternion.identity) as GameObject;
+		loadingGO = Instantiate(loadingSprite, new Vector3(0.5f, 0.5f, 11.0f), Quaternion.identity);
 		loadingGO.name = "StaticLoading";
 		loadingGO.SetActive(false);
 		DontDestroyOnLoad(loadingGO);

@@ -12,13 +12,13 @@ public class BelviriaUIParticleController : MonoBehaviour
 	
 	public void Show(BelviriaUIParticle particle, Vector3 uiPos)
 	{
-		GameObject go = Object.Instantiate(particle.gameObject) as GameObject;
+		GameObject go = Object.Instantiate(particle.gameObject);
 		go.transform.position = uiPos;
 	}
 	
 	public void ShowUpgradeParticle(Vector3 uiPos)
 	{
-		GameObject go = Object.Instantiate(buyUpgradeParticle.gameObject) as GameObject;
+		GameObject go = Object.Instantiate(buyUpgradeParticle.gameObject);
 		go.transform.position = uiPos;
 	}
 }
