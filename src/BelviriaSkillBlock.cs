@@ -107,26 +107,26 @@ public class BelviriaSkillBlock : BelviriaBlock
         // If no prefab exists under Skill/, the old skill object stays, but the icon and data
         // below are still replaced.
         var data = BelviriaSkill.GetSkillData(name);
-        BelviriaSkill element = null;
-        var obj = Resources.Load("Skill/" + name) as GameObject;
-        if (obj != null)
+        BelviriaSkill newSkill = null;
+        var prefab = Resources.Load("Skill/" + name) as GameObject;
+        if (prefab != null)
         {                      
 
             if (skill != null)
                 RemoveSkill();
 
-            element = NGUITools.AddChild(gameObject, obj).GetComponent<BelviriaSkill>();
-            element.id = name;
-            element.name = name;
-            element.entName = name;
+            newSkill = NGUITools.AddChild(gameObject, prefab).GetComponent<BelviriaSkill>();
+            newSkill.id = name;
+            newSkill.name = name;
+            newSkill.entName = name;
             
-            element.InitializeData(element);
+            newSkill.InitializeData(newSkill);
 
-            skill = element;
-            skill.rootTransform = obj.transform;
+            skill = newSkill;
+            skill.rootTransform = prefab.transform;
             skill.IsCoolDown = false;
 
-            element.SetStanby();
+            newSkill.SetStanby();
         }
             
         if (skillIcon != null)
