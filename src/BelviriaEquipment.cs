@@ -30,19 +30,19 @@ public class BelviriaEquipmentData {
 		//+1d+1:-2r+3
 		//+1d
 		if(att.IndexOf(':') != -1) {
-			string[] stats = att.Split(':');
-			int len = stats.Length;
+			string[] entries = att.Split(':');
+			int len = entries.Length;
 			for(int i = 0; i < len; i ++) {
-				char comb = GetMidCombination(stats[i]);
-				int pre = GetIntMidCombination(stats[i]);
-				string[] sts = stats[i].Split(comb);
-				GenerateEquipmentStat(sts, pre, comb);
+				char signChar = GetMidCombination(entries[i]);
+				int sign = GetIntMidCombination(entries[i]);
+				string[] parts = entries[i].Split(signChar);
+				GenerateEquipmentStat(parts, sign, signChar);
 			}
 		} else {
-			char comb = GetMidCombination(att);
-			int pre = GetIntMidCombination(att);
-			string[] sts = att.Split(comb);
-			GenerateEquipmentStat(sts, pre, comb);
+			char signChar = GetMidCombination(att);
+			int sign = GetIntMidCombination(att);
+			string[] parts = att.Split(signChar);
+			GenerateEquipmentStat(parts, sign, signChar);
 		}
 	}
 
@@ -74,15 +74,15 @@ public class BelviriaEquipmentData {
 		return 1;
 	}
 
-	public BelviriaEquipmentStat GenerateEquipmentStat(string[] _val, int pre, char comb) {
-		BelviriaEquipmentStat es = new BelviriaEquipmentStat();
-		es.statIndex = int.Parse(_val[0][1].ToString());
-		es.type = _val[0][0].ToString();
-		es.value = int.Parse(_val[1].ToString()) * pre;
-		int value = (es.value > 0) ? es.value : -es.value;
-		this.attDesc += comb + string.Empty + value + " " + BelviriaAttribute.attributeData[es.statIndex].name + "\n";
-		this.stats.Add(es);
-		return es;
+	public BelviriaEquipmentStat GenerateEquipmentStat(string[] parts, int sign, char signChar) {
+		BelviriaEquipmentStat stat = new BelviriaEquipmentStat();
+		stat.statIndex = int.Parse(parts[0][1].ToString());
+		stat.type = parts[0][0].ToString();
+		stat.value = int.Parse(parts[1].ToString()) * sign;
+		int value = (stat.value > 0) ? stat.value : -stat.value;
+		this.attDesc += signChar + string.Empty + value + " " + BelviriaAttribute.attributeData[stat.statIndex].name + "\n";
+		this.stats.Add(stat);
+		return stat;
 	}
 }
 
