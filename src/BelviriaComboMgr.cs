@@ -98,9 +98,9 @@ public class BelviriaComboMgr : MonoBehaviour {
       scaleElapsed += Time.deltaTime;
       // Linear shrink from comboLabelScale to 1: halfway, at 0.1 s, the scale is 3 - 0.5*2 = 2, and
       // the frame that reaches 0.2 s sets it to 1. This runs even while the game is paused.
-      float scaleTime = comboLabelScale - ((scaleElapsed/scaleDelay) * (comboLabelScale - 1));
-      comboScale.x = scaleTime;
-      comboScale.y = scaleTime;
+      float labelScale = comboLabelScale - ((scaleElapsed/scaleDelay) * (comboLabelScale - 1));
+      comboScale.x = labelScale;
+      comboScale.y = labelScale;
       
       if (scaleElapsed >= scaleDelay)
       {

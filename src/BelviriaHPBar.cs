@@ -55,18 +55,18 @@ public class BelviriaHPBar : MonoBehaviour
 		float c = curHP;
 		float m = maxHP;
 
-		float hp = c/m;
-		scaleVector.x = hp;
+		float hpFraction = c/m;
+		scaleVector.x = hpFraction;
 		hpBar.transform.localScale = scaleVector;
 
 		if(!IsActive && curHP>0){ SetActive(true); }
 
 		if(c <= 0){ SetActive(false); return; }
-		else if(hp <= 0.2f){
+		else if(hpFraction <= 0.2f){
 			if(hpBar.color != redHP){
 				hpBar.color = redHP;
 			}
-		}else if(hp <= 0.4f){
+		}else if(hpFraction <= 0.4f){
 			if(hpBar.color != yellowHP){
 				hpBar.color = yellowHP;
 			}

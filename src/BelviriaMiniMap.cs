@@ -18,7 +18,7 @@ public class BelviriaMiniMap : MonoBehaviour {
 	public const string GOLD = "Gold";
 	public const string DIAMOND = "Diamond";
 	
-	Transform tf;
+	Transform indicatorPrefab;
 	Vector3 position = Vector3.zero;
 	
 	public void Reset () {
@@ -45,10 +45,10 @@ public class BelviriaMiniMap : MonoBehaviour {
 	}
 	
 	public void AddIndicator (GameObject obj, string type) {
-		if (tf == null) {
-			tf = BelviriaGameResource.instance.indData.transform;	
+		if (indicatorPrefab == null) {
+			indicatorPrefab = BelviriaGameResource.instance.indData.transform;	
 		}
-		BelviriaIndicatorData mmObj = NGUITools.AddChild (minimapBG, tf.gameObject).GetComponent <BelviriaIndicatorData>();
+		BelviriaIndicatorData mmObj = NGUITools.AddChild (minimapBG, indicatorPrefab.gameObject).GetComponent <BelviriaIndicatorData>();
 		mmObj.obj = obj;
 		mmObj.type = type;
 		mmObj.startPos = transform.position;

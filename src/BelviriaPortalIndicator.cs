@@ -13,8 +13,8 @@ public class BelviriaPortalIndicator : MonoBehaviour {
 	private float blinkElapsed;
 	private float blinkDelay = 0.15f;
 	
-	private float _showElapsed;
-	private float _showDelay = 0.5f;
+	private float labelFadeElapsed;
+	private float labelFadeDelay = 0.5f;
 	
 	private Vector3 arrowStartPos = new Vector3 (0f, 0f, 0f);
 	private float arrowDist = 9f;
@@ -32,10 +32,10 @@ public class BelviriaPortalIndicator : MonoBehaviour {
 		Vector3 pos = indArrow.transform.localPosition;
 		pos.x = arrowStartPos.x + Mathf.Sin (showElapsed*5f)*arrowDist;
 		indArrow.transform.localPosition = pos;
-		if (_showElapsed < _showDelay) {
-			_showElapsed += Time.deltaTime;
-			indLabel.alpha = (0.6f - _showElapsed/_showDelay) + 0.4f;
-			if (_showElapsed >= _showDelay) {
+		if (labelFadeElapsed < labelFadeDelay) {
+			labelFadeElapsed += Time.deltaTime;
+			indLabel.alpha = (0.6f - labelFadeElapsed/labelFadeDelay) + 0.4f;
+			if (labelFadeElapsed >= labelFadeDelay) {
 				blinkElapsed = 0f;
 				indLabel.alpha = 0.4f;
 			}
@@ -45,7 +45,7 @@ public class BelviriaPortalIndicator : MonoBehaviour {
 			blinkElapsed += Time.deltaTime;
 			indLabel.alpha = 0.4f + ((blinkElapsed/blinkDelay)*0.6f);
 			if (blinkElapsed >= blinkDelay) {
-				_showElapsed = 0f;
+				labelFadeElapsed = 0f;
 				indLabel.alpha = 1f;
 				BelviriaResource.instance.PlayPortalIndicator();
 			}
@@ -55,7 +55,7 @@ public class BelviriaPortalIndicator : MonoBehaviour {
 	public void Show () {
 		isShowing = false;
 		showElapsed = 0f;
-		_showElapsed = 0f;
+		labelFadeElapsed = 0f;
 		blinkElapsed = 0f;
 		rootPanel.alpha = 0f;
 		

@@ -2,26 +2,26 @@ using UnityEngine;
 
 public class RandomizeColor : MonoBehaviour 
 {
-	GUITexture me;
-	float count;
+	GUITexture texture;
+	float elapsed;
 	// Use this for initialization
 	void Start () 
 	{
-		me = gameObject.GetComponent<GUITexture>();
+		texture = gameObject.GetComponent<GUITexture>();
 	}
 	
 	// Update is called once per frame
 	void Update () 
 	{
-		if(me != null)
+		if(texture != null)
 		{
-			count += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			
-			if(count > .1f)
+			if(elapsed > .1f)
 			{
-				count = 0;
+				elapsed = 0;
 				
-				me.color = new Color(Random.Range(.1f, .9f), Random.Range(.1f, .9f), Random.Range(.1f, .9f));
+				texture.color = new Color(Random.Range(.1f, .9f), Random.Range(.1f, .9f), Random.Range(.1f, .9f));
 			}
 		}
 	}
