@@ -161,11 +161,9 @@ public class BelviriaGameData {
 	//Screen Aspect Ratio
 	public static float GetRatio()
 	{
-		float aspectRatio = ASPECT_RATIO;
-
 		float curAspectRatio = ((float)Screen.width / Screen.height);
 
-		unitScaleRatio = aspectRatio / curAspectRatio;
+		unitScaleRatio = ASPECT_RATIO / curAspectRatio;
 		return unitScaleRatio;
 	}
 

@@ -99,11 +99,9 @@ public class BelviriaItem: BelviriaEntity {
 	}
 
 	public static BelviriaEquipmentData GetNextLevelEquipmentData(BelviriaEquipmentData eq) {
-		int allEqCount;
-		allEqCount = allEqData.Count;
+		int allEqCount = allEqData.Count;
 
-		int nextLevel;
-		nextLevel = eq.upgradeLevel + 1;
+		int nextLevel = eq.upgradeLevel + 1;
 		for (int i = 0; i < allEqCount; i++) {
 			if (allEqData[i].cat == eq.cat && allEqData[i].upgradeLevel == nextLevel) {
 				return allEqData[i];
@@ -116,8 +114,7 @@ public class BelviriaItem: BelviriaEntity {
 
 	public static BelviriaEquipmentData GetEquipmentData(string id) {
 
-		int eqCount;
-		eqCount = allEqData.Count;
+		int eqCount = allEqData.Count;
 		
 		for (int i = 0; i < eqCount; i++) {
 			if (allEqData[i].id == id) {

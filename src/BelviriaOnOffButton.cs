@@ -17,9 +17,9 @@ public class BelviriaOnOffButton : MonoBehaviour
 		sprite = GetComponent<UISprite>();
 	}
 	
-	public void SetOptionController(BelviriaMenuOption op)
+	public void SetOptionController(BelviriaMenuOption controller)
 	{
-		optionController = op;
+		optionController = controller;
 	}
 
 	public void SetSelected(bool cond)
