@@ -72,10 +72,10 @@ namespace Belviria.Host {
 
 		/// <summary>A blank clip: "name" (4 frames, played once), "name:frames" or "name:frames:loop".</summary>
 		public static tk2dSpriteAnimationClip Clip(string spec, tk2dSpriteCollectionData collection) {
-			string[] p = spec.Split(':');
-			int frames = p.Length > 1 ? int.Parse(p[1]) : 4;
-			tk2dSpriteAnimationClip clip = new tk2dSpriteAnimationClip { name = p[0], fps = 12f };
-			clip.wrapMode = p.Length > 2 && p[2] == "loop" ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once;
+			string[] parts = spec.Split(':');
+			int frames = parts.Length > 1 ? int.Parse(parts[1]) : 4;
+			tk2dSpriteAnimationClip clip = new tk2dSpriteAnimationClip { name = parts[0], fps = 12f };
+			clip.wrapMode = parts.Length > 2 && parts[2] == "loop" ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once;
 			clip.frames = new tk2dSpriteAnimationFrame[frames];
 			for(int i = 0; i < frames; i++) clip.frames[i] = new tk2dSpriteAnimationFrame { spriteCollection = collection, spriteId = 0 };
 			return clip;

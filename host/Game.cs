@@ -30,17 +30,17 @@ namespace Belviria.Host {
 
 		/// <summary>Carries out one command line; false once the program ends.</summary>
 		public bool Run(string line) {
-			string[] a = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-			if(a.Length == 0 || a[0].StartsWith("#")) return !Quit;
+			string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if(words.Length == 0 || words[0].StartsWith("#")) return !Quit;
 			try {
-				switch(a[0]) {
-				case "wait": Wait(Num(a, 1, 0)); break;
-				case "tap": Tap(a[1]); break;
-				case "drag": Drag(a[1], Num(a, 2, 0), Num(a, 3, 0), Num(a, 4, 0.2f)); break;
-				case "key": Key(a[1], Num(a, 2, 0)); break;
+				switch(words[0]) {
+				case "wait": Wait(Num(words, 1, 0)); break;
+				case "tap": Tap(words[1]); break;
+				case "drag": Drag(words[1], Num(words, 2, 0), Num(words, 3, 0), Num(words, 4, 0.2f)); break;
+				case "key": Key(words[1], Num(words, 2, 0)); break;
 				case "show": Out.Write(Show()); break;
 				case "quit": Quit = true; break;
-				default: Out.WriteLine("unknown command: " + a[0]); break;
+				default: Out.WriteLine("unknown command: " + words[0]); break;
 				}
 			} catch(IndexOutOfRangeException) {
 				Out.WriteLine("missing argument: " + line.Trim());
@@ -48,8 +48,8 @@ namespace Belviria.Host {
 			return !Quit;
 		}
 
-		static float Num(string[] a, int i, float fallback) {
-			return a.Length > i ? float.Parse(a[i], CultureInfo.InvariantCulture) : fallback;
+		static float Num(string[] words, int i, float fallback) {
+			return words.Length > i ? float.Parse(words[i], CultureInfo.InvariantCulture) : fallback;
 		}
 
 		public void Frame() {
