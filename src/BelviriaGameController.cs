@@ -108,11 +108,11 @@ public class BelviriaGameController : MonoBehaviour {
 		for(int i = 0; i < totalSkillBlock; ++i){
 			var sblock = skillBlocks[i];
 			if(sblock!=null){
-				var ssdata = sblock.skillData;
+				var skillData = sblock.skillData;
 				var skill = sblock.skill;
-				if(ssdata!=null && skill!=null){
-					if(ssdata.type!="Item" && !sblock.Silenced){
-						if(ssdata.mana> player.curMana){
+				if(skillData!=null && skill!=null){
+					if(skillData.type!="Item" && !sblock.Silenced){
+						if(skillData.mana> player.curMana){
 							sblock.DisableSkill();
 						}else{
 							sblock.EnableSkill();
@@ -133,10 +133,10 @@ public class BelviriaGameController : MonoBehaviour {
 		for(int i = 0; i < totalSkillBlock; ++i){
 			var sblock = skillBlocks[i];
 			if(sblock!=null){
-				var ssdata = sblock.skillData;
+				var skillData = sblock.skillData;
 				var skill = sblock.skill;
-				if(ssdata!=null && skill!=null){
-					if(ssdata.type!="Item"){
+				if(skillData!=null && skill!=null){
+					if(skillData.type!="Item"){
 						sblock.SetSilence(cond);
 					}
 				}
